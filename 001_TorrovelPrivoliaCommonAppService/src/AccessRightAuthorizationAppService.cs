@@ -1,0 +1,22 @@
+using Torrovel.Privolia.Common.AppService.V1_0.Exception;
+using Torrovel.Privolia.Common.AppService.V1_0.Dto;
+using System.Collections.Generic;
+using Torrovel.Privolia.Common.AppService.V1_0.Interface;
+using Torrovel.Privolia.Shared.MandateConfiguration.Csv;
+
+namespace Torrovel.Privolia.Common.AppService.V1_0;
+
+public class AccessRightAuthorizationAppService : IAccessRightAuthorizationAppService
+{
+  public bool HasUserAccess(string userId, string tenantId, UserRight userRight)
+  {
+    return true;
+  }
+
+  public bool HasUserAccess(string userId, string tenantId, IEnumerable<UserRight> userRights)
+  {
+    return true;
+  }
+
+
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+using Torrovel.Privolia.Finance.AppService.V1_0.Dto;
+using Torrovel.Privolia.Finance.AppService.V1_0.Interface;
+
+namespace Torrovel.Privolia.Finance.AppService.V1_0
+{
+    public class AccessRightAuthorizationAppService : IAccessRightAuthorizationAppService
+    {
+        public bool HasUserAccess(string userId, string tenantId, UserRight userRight)
+        {
+            return true;
+        }
+
+        public bool HasUserAccess(string userId, string tenantId, IEnumerable<UserRight> userRights)
+        {
+            return true;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using Torrovel.Privolia.Finance.AppService.V1_0.Dto;
+using Sesam.Business.Domain;
+
+namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper;
+
+/// <summary>
+/// This clas wraps the mapper methods for a <see cref="Bank"/> domain object.
+/// </summary>
+public static class BanksMapper
+{
+    /// <summary>
+    /// Create a <see cref="BankDto"/> from the provided <see cref="Bank"/>
+    /// </summary>
+    /// <param name="o">The bank to create the dto from</param>
+    /// <returns>An initialized dto object.</returns>
+    public static BankDto ToBankDto(this Bank o)
+    {
+        // Field names change between the stored bank and the dto, for example BankKto becomes
+        // BankAccount and BankIdNeu becomes NewBankId; the four address lines keep their order.
+        return new BankDto
+        {
+            BankId = o.BankId,
+            BankAccount = o.BankKto,
+            BankAddress1 = o.BankZeile1,
+            BankAddress2 = o.BankZeile2,
+            BankAddress3 = o.BankZeile3,
+            BankAddress4 = o.BankZeile4,
+            Swift = o.Swift,
+            NewBankId = o.BankIdNeu,
+            HeadquartersId = o.HqId
+        };
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Torrovel.Privolia.TenantConfigurationTool
+{
+	public partial class App : Application
+	{
+	}
+}
