@@ -1,8 +1,6 @@
-using Torrovel.Privolia.Common.AppService.V1_0.Exception;
 using Torrovel.Privolia.Common.AppService.V1_0.Dto;
 using System.Collections.Generic;
 using Torrovel.Privolia.Common.AppService.V1_0.Interface;
-using Torrovel.Privolia.Shared.MandateConfiguration.Csv;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0;
 

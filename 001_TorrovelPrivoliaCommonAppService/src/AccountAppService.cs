@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Shared;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
-using Torrovel.Privolia.Shared.MandateConfiguration.Xml;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
 
@@ -39,7 +38,7 @@ public class AccountAppService : AppServiceBase, IAccountAppService
   /// <returns></returns>
   public IEnumerable<Account> GetAll(string authId, string tenantId, string financialYearId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadAccounts, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AccountReading, tenantId, financialYearId);
     var accounts = SesamDalService.KontoFindAll(financeDataLocation!.FullName);
     IList<Account> accountList = new List<Account>();
     if (accounts != null && accounts.Any())
@@ -62,7 +61,7 @@ public class AccountAppService : AppServiceBase, IAccountAppService
   /// <returns></returns>
   public Account? GetById(string authId, string tenantId, string financialYearId, string accountId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadAccounts, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AccountReading, tenantId, financialYearId);
     var account = SesamDalService.KontoFindByID(financeDataLocation!.FullName, accountId);
     if (account == null)
       return null;

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FluentValidation;
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Common.AppService.V1_0.Validator;
 using Torrovel.Privolia.Shared;
@@ -49,7 +49,7 @@ public class AddressAppService : AppServiceBase, IAddressAppService
     if (addresses == null || addresses.Count() == 0 || addresses.Where(item => item == null).Any())
       throw new FluentValidation.ValidationException("Missing addresses");
 
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLWrite, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AddressCreating, tenantId, financialYearId);
 
     var validator = new AddressValidator();
     addresses.ToList().ForEach(item => validator.ValidateAndThrow(item));
@@ -66,7 +66,7 @@ public class AddressAppService : AppServiceBase, IAddressAppService
   /// <returns></returns>
   public IEnumerable<Address> GetAll(string authId, string tenantId, string financialYearId, int limit, int offset, string orderBy)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLRead, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AddressReading, tenantId, financialYearId);
     var addresses = SesamDalService.AdresseFindAll(financeDataLocation!.FullName, limit, offset, AddressMapper.ToColumnName(orderBy));
     return addresses.Select(item => AddressMapper.ToAddress(item));
   }
@@ -81,7 +81,7 @@ public class AddressAppService : AppServiceBase, IAddressAppService
   /// <returns></returns>
   public Address? GetById(string authId, string tenantId, string financialYearId, string addressId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLRead, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AddressReading, tenantId, financialYearId);
     var address = SesamDalService.AdresseFindByID(financeDataLocation!.FullName, addressId);
     if (address == null)
       return null;
@@ -102,7 +102,7 @@ public class AddressAppService : AppServiceBase, IAddressAppService
     if (addresses == null || !addresses.Any() || addresses.Where(item => item == null).Any())
       throw new FluentValidation.ValidationException("Missing addresses");
 
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadWrite, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.AddressUpdating, tenantId, financialYearId);
 
     var validator = new AddressValidator();
     addresses.ToList().ForEach(item => validator.ValidateAndThrow(item));

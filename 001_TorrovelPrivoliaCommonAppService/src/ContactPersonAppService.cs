@@ -1,5 +1,5 @@
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Shared;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;

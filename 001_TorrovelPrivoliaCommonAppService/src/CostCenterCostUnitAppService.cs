@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Common.AppService.V1_0.Validator;
 using Torrovel.Privolia.Shared;
@@ -39,7 +39,7 @@ public class CostCenterCostUnitAppService : AppServiceBase, ICostCenterCostUnitA
   /// <returns></returns>
   public IEnumerable<CostCenterCostUnit> GetAll(string authId, string tenantId, string financialYearId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadCostCenters, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.CostCenterCostUnitReading, tenantId, financialYearId);
     var accounts = SesamDalService.KontoCostCenterFindAll(financeDataLocation!.FullName);
     return accounts.Select(konto => CostCenterCostUnitMapper.ToCostCenterCostUnit(konto));
   }
@@ -51,7 +51,7 @@ public class CostCenterCostUnitAppService : AppServiceBase, ICostCenterCostUnitA
   /// <returns></returns>
   public CostCenterCostUnit? GetById(string authId, string tenantId, string financialYearId, string costCenterCostUnitId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadCostCenters, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.CostCenterCostUnitReading, tenantId, financialYearId);
     var konto = SesamDalService.KontoCostCenterFindByID(financeDataLocation!.FullName, costCenterCostUnitId);
     if (konto == null)
       return null;

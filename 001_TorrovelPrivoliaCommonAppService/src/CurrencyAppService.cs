@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Shared;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
@@ -39,7 +39,7 @@ public class CurrencyAppService : AppServiceBase, ICurrencyAppService
   /// <returns></returns>
   public IEnumerable<Currency> GetAll(string authId, string tenantId, string financialYearId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadCurrencies, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.CurrencyReading, tenantId, financialYearId);
     var waehrungen = SesamDalService.WaehrungFindAll(financeDataLocation!.FullName);
     var currencyList = new List<Currency>();
     if (waehrungen != null && waehrungen.Any())
@@ -59,7 +59,7 @@ public class CurrencyAppService : AppServiceBase, ICurrencyAppService
   /// <returns></returns>
   public Currency? GetById(string authId, string tenantId, string financialYearId, string currencyId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadCurrencies, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.CurrencyReading, tenantId, financialYearId);
     var currency = SesamDalService.WaehrungFindByWaehrungID(financeDataLocation!.FullName, currencyId);
     if (currency == null)
       return null;

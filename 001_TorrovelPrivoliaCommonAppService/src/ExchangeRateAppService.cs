@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Enum;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Shared;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
-using Torrovel.Privolia.Shared.MandateConfiguration.Xml;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
 
@@ -41,7 +40,7 @@ public class ExchangeRateAppService : AppServiceBase, IExchangeRateAppService
   /// <returns></returns>
   public IEnumerable<ExchangeRate> GetAll(string authId, string tenantId, string financialYearId)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadExchRates, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.ExchangerateReading, tenantId, financialYearId);
 
     var exchangeRates = new List<ExchangeRate>();
 
@@ -85,7 +84,7 @@ public class ExchangeRateAppService : AppServiceBase, IExchangeRateAppService
   /// <returns></returns>
   public ExchangeRate? GetById(string authId, string tenantId, string financialYearId, string currencyId, DateTime dayDate, BookingType bookingType)
   {
-    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.DataETLReadExchRates, tenantId, financialYearId);
+    var financeDataLocation = CheckSage50UserSecurityAndLicense(authId, Permission.ExchangerateReading, tenantId, financialYearId);
 
     ExchangeRate? exchangeRate = null;
 

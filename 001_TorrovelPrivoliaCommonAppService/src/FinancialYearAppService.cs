@@ -20,7 +20,7 @@ public class FinancialYearAppService : AppServiceBase, IFinancialYearAppService
 
     public IEnumerable<FinancialYear> GetAll(string authId, string tenantId, string financialYearId)
     {
-        CheckSage50UserSecurityAndLicense(authId, Permission.CrmAdministration, tenantId, financialYearId);
+        CheckSage50UserSecurityAndLicense(authId, Permission.FinancialyearReading, tenantId, financialYearId);
 
         var financialYears = GetFinancialYearConfigurationData().OrderBy(data => data.TenantID).ToList();
 
@@ -49,7 +49,7 @@ public class FinancialYearAppService : AppServiceBase, IFinancialYearAppService
             {
                 try
                 {
-                    CheckSage50UserSecurityAndLicense(authId, Permission.CrmAdministration, tenantId, financialYear.FinancialYearID);
+                    CheckSage50UserSecurityAndLicense(authId, Permission.FinancialyearReading, tenantId, financialYear.FinancialYearID);
                     var financialYearElement = FinancialYearMapper.ToFinancialYear(settings, financialYear.FinancialYearID);
                     retVal.Add(financialYearElement);
                 }
@@ -61,7 +61,7 @@ public class FinancialYearAppService : AppServiceBase, IFinancialYearAppService
 
     public FinancialYear? GetById(string authId, string tenantId, string financialYearId)
     {
-        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.CrmAdministration, tenantId, financialYearId);
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.FinancialyearReading, tenantId, financialYearId);
 
         var settings = SesamDalService.EinstellungFindAll(workingDirectory.FullName);
 

@@ -20,13 +20,13 @@ public class PaymentTermAppService : AppServiceBase, IPaymentTermAppService
 
     public IEnumerable<PaymentTerm> GetAll(string authId, string tenantId, string financialYearId, int languageId)
     {
-        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.Customers2, tenantId, financialYearId);
+        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
         return SesamDalService.ZahlungsbedingungFindAll(filename.FullName).Select(item => PaymentTermMapper.ToPaymentTerm(item));
     }
 
     public PaymentTerm GetById(string authId, string tenantId, string financialYearId, string paymentTermId, int languageId)
     {
-        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.Customers2, tenantId, financialYearId);
+        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
         var item = SesamDalService.ZahlungsbedingungFindByID(filename.FullName, paymentTermId);
         if (item == null) return null;
         return PaymentTermMapper.ToPaymentTerm(item);

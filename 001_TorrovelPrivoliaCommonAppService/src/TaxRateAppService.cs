@@ -20,7 +20,7 @@ public class TaxRateAppService : AppServiceBase, ITaxRateAppService
 
     public IEnumerable<TaxRate> GetAll(string authId, string tenantId, string financialYearId, int languageId)
     {
-        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.Customers1, tenantId, financialYearId);
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.TaxrateReading, tenantId, financialYearId);
         var items = SesamDalService.SteuersatzFindAll(workingDirectory.FullName);
 
         var groups = new List<TaxRate>();
@@ -39,7 +39,7 @@ public class TaxRateAppService : AppServiceBase, ITaxRateAppService
 
     public TaxRate? GetById(string authId, string tenantId, string financialYearId, string taxId, DateTime dayDate, int languageId)
     {
-        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.Customers1, tenantId, financialYearId);
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.TaxrateReading, tenantId, financialYearId);
         var item = SesamDalService.SteuersatzFindBySteuersatzID(workingDirectory.FullName, taxId);
         if (item == null) return null;
 

@@ -20,7 +20,7 @@ public class TenantAppService : AppServiceBase, ITenantAppService
 
     public IEnumerable<Tenant> GetAll(string authId, string tenantId, string financialYearId, int limit, int offset, string orderBy)
     {
-        CheckSage50UserSecurityAndLicense(authId, Permission.ZallavanApi, tenantId, financialYearId);
+        CheckSage50UserSecurityAndLicense(authId, Permission.TenantReading, tenantId, financialYearId);
 
         var financialYears = GetFinancialYearConfigurationData().OrderBy(data => data.TenantID).ToList();
 
@@ -50,7 +50,7 @@ public class TenantAppService : AppServiceBase, ITenantAppService
             {
                 try
                 {
-                    CheckSage50UserAccessToTenant(authId, Permission.ZallavanApi, financialYear.TenantID);
+                    CheckSage50UserAccessToTenant(authId, Permission.TenantReading, financialYear.TenantID);
                     var tenant = TenantMapper.ToTenant(settings, financialYear.TenantID);
                     retVal.Add(tenant);
                 }
@@ -63,7 +63,7 @@ public class TenantAppService : AppServiceBase, ITenantAppService
 
     public Tenant? GetById(string authId, string tenantId, string financialYearId)
     {
-        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.ZallavanApi, tenantId, financialYearId);
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.TenantReading, tenantId, financialYearId);
 
         var settings = SesamDalService.EinstellungFindAll(workingDirectory.FullName);
 

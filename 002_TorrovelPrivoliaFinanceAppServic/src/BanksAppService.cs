@@ -28,7 +28,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             string financialYearId)
         {
             var financeDataPath = CheckSage50UserSecurityAndLicense(authId,
-                                                                Permission.PermEditSecurity, 
+                                                                Permission.CreditorPaymentDetailReading, 
                                                                 tenantId, 
                                                                 financialYearId);
           
@@ -41,7 +41,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             int bankId)
         {
             var financeDataPath = CheckSage50UserSecurityAndLicense(authId,
-                                                                    Permission.PermEditSecurity,
+                                                                    Permission.CreditorPaymentDetailReading,
                                                                     tenantId,
                                                                     financialYearId);
 

@@ -24,7 +24,7 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
 
     public IEnumerable<Creditor> GetAll(string authId, string tenantId, string financialYearId, int limit, int offset, string orderBy, bool includeSubresource = false)
     {
-        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorsReadAll, tenantId, financialYearId);
+        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorReading, tenantId, financialYearId);
 
         // The orderBy value is translated to a column name by the mapper before the query.
         return SesamDalService.PersonenkontoKrediFindAll(currentMandate.FullName, limit, offset, CreditorMapper.ToColumnName(orderBy), includeSubresource)
@@ -34,7 +34,7 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
 
     public IEnumerable<Creditor> GetById(string authId, string tenantId, string financialYearId, int creditorId, bool includeSubresource = false)
     {
-        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorsReadAll, tenantId, financialYearId);
+        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorReading, tenantId, financialYearId);
 
         var personenkonto = SesamDalService.PersonenkontoKrediFindByID(currentMandate.FullName, creditorId, includeSubresource);
         // An unknown creditor gives null, not an empty list.
@@ -49,7 +49,7 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
     public Creditor GetByIdAndCurrencyId(string authId, string tenantId, string financialYearId, int creditorId, string currencyId, bool includeSubresource = false)
     {
         var currentMandate = CheckSage50UserSecurityAndLicense(
-            authId, Permission.CreditorsReadAll, tenantId, financialYearId);
+            authId, Permission.CreditorReading, tenantId, financialYearId);
 
         var personenkonto = SesamDalService.PersonenkontoKrediFindByID(currentMandate.FullName, creditorId, includeSubresource);
         if (personenkonto == null)
@@ -84,7 +84,7 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
 
         // Rights and licence are checked before any data is read. The creditor validator runs on
         // every item, so one invalid creditor fails the whole call.
-        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorsCreate, tenantId, financialYearId);
+        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorCreating, tenantId, financialYearId);
         var validator = new CreditorValidator();
         creditors.ToList().ForEach(item => validator.ValidateAndThrow(item));
 
@@ -205,7 +205,7 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
             throw new ValidationException("Missing creditors");
         }
 
-        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorsUpdate, tenantId, financialYearId);
+        var currentMandate = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorUpdating, tenantId, financialYearId);
         var validator = new CreditorValidator();
         creditors.ToList().ForEach(item => validator.ValidateAndThrow(item));
 

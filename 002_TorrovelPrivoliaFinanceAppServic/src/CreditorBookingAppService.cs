@@ -34,7 +34,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             var authInfos = CheckSage50UserSecurityAndLicense(
                 authId,
-                Permission.SA_KREDI_ANLEGE_BEARBEITE,
+                Permission.CreditorBookingCreating,
                 tenantId,
                 financialYearId);
 
@@ -108,7 +108,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             var authInfos = CheckSage50UserSecurityAndLicense(
                 authId,
-                Permission.SA_KREDI_BEARBEITE,
+                Permission.CreditorBookingUpdating,
                 tenantId,
                 financialYearId);
 
@@ -164,7 +164,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             var authInfos = CheckSage50UserSecurityAndLicense(
                 authId,
-                Permission.SA_KREDI_ANLEGE_BEARBEITET_LOESCHEN,
+                Permission.CreditorBookingDeleting,
                 tenantId,
                 financialYearId);
 
@@ -191,7 +191,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         {
             var authInfos = CheckSage50UserSecurityAndLicense(
                 authId,
-                Permission.SA_KREDI_ANZEIGE,
+                Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
@@ -208,10 +208,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // the first voucher per key is kept. A voucher with no OpID gets a null key, which
             // makes ToDictionary throw ArgumentNullException.
             var belegByOpID = belege.GroupBy(
-                beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault(),
-                beleg => beleg,
-                (item) => item.FirstOrDefault()
-            ).ToDictionary(item => item.Key, item => item);
+                beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
+            ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
             var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
             // Adds counter-account ids that are not already present, so one lookup covers both
@@ -244,7 +242,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         {
             var authInfos = CheckSage50UserSecurityAndLicense(
                 authId,
-                Permission.SA_KREDI_ANZEIGE,
+                Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
@@ -256,10 +254,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
             var belege = SesamDalService.BelegFindByOffenerPostenId(authInfos.FullName, opIDs);
             var belegByOpID = belege.GroupBy(
-                beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault(),
-                beleg => beleg,
-                (item) => item.FirstOrDefault()
-            ).ToDictionary(item => item.Key, item => item);
+                beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
+            ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
             var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
             belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));

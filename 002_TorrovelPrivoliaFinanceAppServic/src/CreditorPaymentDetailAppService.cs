@@ -23,7 +23,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         public IEnumerable<CreditorPaymentDetail> GetByCreditorId(string authId, string tenantId, string financialYearId, int creditorId)
         {
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailView, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailReading, tenantId, financialYearId);
 
             var existingPersonenkonto = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, creditorId, false);
             // An unknown creditor yields null rather than an empty sequence, so callers can tell
@@ -43,7 +43,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         public CreditorPaymentDetail GetByCreditorIdAndExternalDescription(string authId, string tenantId, string financialYearId, string externalDescription, int creditorId)
         {
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailView, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailReading, tenantId, financialYearId);
 
             var bankverbindung = (BankverbindungKredi)SesamDalService.BankverbindungKrediFindByID(mandantePath.FullName, externalDescription, creditorId);
 
@@ -72,7 +72,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             if (null == creditorPaymentDetails || creditorPaymentDetails.Count() == 0 || creditorPaymentDetails.Where(item => null == item).Any())
                 throw new ValidationException("Missing creditor payment details data");
 
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailCreate, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailCreating, tenantId, financialYearId);
 
             var validator = new CreditorPaymentDetailValidator();
             // Every item is validated before any lookup, and the first invalid item throws.
@@ -99,7 +99,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             if (null == creditorPaymentDetails || creditorPaymentDetails.Count() == 0 || creditorPaymentDetails.Where(c => null == c).Any())
                 throw new ValidationException("Missing creditor payment details data");
 
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailUpdate, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreditorPaymentDetailUpdating, tenantId, financialYearId);
 
             var validator = new CreditorPaymentDetailValidator();
             creditorPaymentDetails.ToList().ForEach(item => validator.ValidateAndThrow(item));

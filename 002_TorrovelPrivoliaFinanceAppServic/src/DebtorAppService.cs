@@ -5,7 +5,6 @@ using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
-using Torrovel.Privolia.Shared.Exectpion.Privolia.API;
 using FluentValidation;
 using System.Linq;
 using System.Collections.Generic;
@@ -59,7 +58,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         {
             // The rights and licence check also gives the company data directory. Every data call
             // that follows uses its full path.
-            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.ReadDebitors, tenantId, financialYearId);
+            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorReading, tenantId, financialYearId);
 
             // The orderBy value is turned into a storage column name before the query. The list is
             // filled eagerly, so the read finishes inside this call.
@@ -80,7 +79,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         /// <returns>A single item or null, if not found.</returns>
         public IEnumerable<Debtor> GetById(string authId, string tenantId, string financialYearId, int debtorId, bool includeSubresource = false)
         {
-            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.ReadDebitors, tenantId, financialYearId);
+            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorReading, tenantId, financialYearId);
 
             Personenkonto debtor = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, debtorId, includeSubresource);
             if (debtor == null)
@@ -106,7 +105,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         /// <returns>A single item or null, if not found.</returns>
         public Debtor GetByIdAndCurrencyId(string authId, string tenantId, string financialYearId, int debtorId, string currencyId, bool includeSubresource = false)
         {
-            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.ReadDebitors, tenantId, financialYearId);
+            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorReading, tenantId, financialYearId);
 
             Personenkonto debtor = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, debtorId, includeSubresource);
             if (debtor == null)
@@ -151,7 +150,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing debtors");
             }
 
-            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.CreateDebitors, tenantId, financialYearId);
+            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorCreating, tenantId, financialYearId);
 
             DebtorValidator tenantValidator = new DebtorValidator();
             // Each debtor is validated on its own field rules first. The first invalid item
@@ -240,7 +239,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing debtors");
             }
 
-            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.UpdateDebitors, tenantId, financialYearId);
+            DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorUpdating, tenantId, financialYearId);
 
             DebtorValidator tenantValidator = new DebtorValidator();
             debtors.ToList().ForEach(item => tenantValidator.ValidateAndThrow(item));

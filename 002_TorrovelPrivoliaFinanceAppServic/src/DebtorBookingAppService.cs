@@ -8,8 +8,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
     using System.Threading;
     using System.Text.RegularExpressions;
     using FluentValidation;
-    using Infoniqa.Core.WebApi.AppServices.Finance.V1_0;
-    using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
+    using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
+    using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
     using Torrovel.Privolia.Finance.AppService.V1_0.Mapper;
     using Torrovel.Privolia.Finance.AppService.V1_0.Validator;
     using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
@@ -49,7 +49,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing Debtor Bookings");
             }
 
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.FinanceCreate, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingCreating, tenantId, financialYearId);
 
             DebtorBookingValidator validator = new DebtorBookingValidator();
             debtorBookings.ToList().ForEach(item => validator.ValidateAndThrow(item));
@@ -103,7 +103,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing Debtor Bookings");
             }
 
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.FinanceUpdate, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingUpdating, tenantId, financialYearId);
 
             DebtorBookingValidator validator = new DebtorBookingValidator();
             debtorBookings.ToList().ForEach(item => validator.ValidateAndThrow(item));
@@ -147,7 +147,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing Debtor Bookings");
             }
 
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.FinanceDelete, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingDeleting, tenantId, financialYearId);
 
             // Only the ids are needed for deleting, so no currency is passed to the mapper.
             var offenerPostens = debtorBookings.Select(item => DebtorBookingMapper.ToOffenerPosten(item, null)).ToList();
@@ -171,7 +171,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         public IEnumerable<DebtorBooking> GetByDebtorIdAndVoucherDate(string authId, string tenantId, string financialYearId, int debtorIdFrom, int debtorIdTo,
             DateTime? voucherDateFrom, DateTime? voucherDateTo, int limit, int offset)
         {
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.FinanceRead, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingReading, tenantId, financialYearId);
 
             // Both voucher dates must be supplied; Nullable.Value throws InvalidOperationException
             // when either is null.
@@ -180,7 +180,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             List<int> pkIds = offenerPostens.Select(item => item.PkID).Distinct().ToList();
             List<string> opIDs = offenerPostens.Select(item => item.OpID).Distinct().ToList();
-            Dictionary<int, Personenkonto> personenKontoByPkId = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, pkIds, loadHistories: true).ToDictionary(item => item.PkID, item => item);
+            Dictionary<int, Personenkonto> personenKontoByPkId = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, pkIds, includeSubresource: true).ToDictionary(item => item.PkID, item => item);
             IEnumerable<Beleg> belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             // Groups each voucher by the first OpID among its bookings, in the sorted order. When
             // several vouchers share an OpID, only the first is kept.
@@ -213,13 +213,13 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         public IEnumerable<DebtorBooking> GetByOpIdList(string authId, string tenantId, string financialYearId, IEnumerable<string> list)
         {
-            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.FinanceRead, tenantId, financialYearId);
+            var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingReading, tenantId, financialYearId);
 
             var offenerPostens = SesamDalService.OffenerPostenDebiFindByOpIdList(mandantePath.FullName, list);
 
             List<int> pkIds = offenerPostens.Select(item => item.PkID).Distinct().ToList();
             List<string> opIDs = offenerPostens.Select(item => item.OpID).Distinct().ToList();
-            Dictionary<int, Personenkonto> personenKontoByPkId = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, pkIds, loadHistories: true).ToDictionary(item => item.PkID, item => item);
+            Dictionary<int, Personenkonto> personenKontoByPkId = SesamDalService.PersonenkontoDebiFindByID(mandantePath.FullName, pkIds, includeSubresource: true).ToDictionary(item => item.PkID, item => item);
             IEnumerable<Beleg> belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             Dictionary<string, Beleg> belegByOpID = belege.GroupBy(beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()).ToDictionary(item => item.Key,
                 item => item.FirstOrDefault());

@@ -36,14 +36,14 @@ public class InternalBanksAppService : AppServiceBase, IInternalBanksAppService
 
     public IEnumerable<InternalBankDto> GetAll(string authId, string tenantId, string financialYearId)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.Finance, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.TenantReading, tenantId, financialYearId);
         // The result is lazy: each bank is mapped only when the caller enumerates it.
         return SesamDalService.InterneBankFindAll(path.FullName).Select(o => InternalBanksMapper.ToInternalBankDto(o));
     }
 
     public IEnumerable<InternalBankDto> GetById(string authId, string tenantId, string financialYearId, int internalBankId)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.Finance, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.TenantReading, tenantId, financialYearId);
         // Returns a sequence, not a single item, so an unknown id yields an empty sequence rather
         // than null.
         return SesamDalService.InterneBankFindByID(path.FullName, new[] { internalBankId.ToString() }).Select(o => InternalBanksMapper.ToInternalBankDto(o));

@@ -43,7 +43,7 @@ public class LedgerBookingAppService : AppServiceBase, ILedgerBookingAppService
 
         // Creating needs the Create permission; the returned path is the fiscal year folder that
         // all later calls work on.
-        DirectoryInfo fiscalYearPath = CheckSage50UserSecurityAndLicense(authId, Permission.Create, tenantId, financialYearId);
+        DirectoryInfo fiscalYearPath = CheckSage50UserSecurityAndLicense(authId, Permission.LedgerBookingCreating, tenantId, financialYearId);
         var validator = new LedgerBookingValidator();
 
         // Every booking is validated before anything is written; the first invalid one throws and
@@ -66,7 +66,7 @@ public class LedgerBookingAppService : AppServiceBase, ILedgerBookingAppService
         if (ledgerBookings == null || ledgerBookings.Count() == 0 || ledgerBookings.Where(item => item == null).Any())
             throw new ValidationException("Missing Bookings");
 
-        System.IO.DirectoryInfo fiscalYearPath = CheckSage50UserSecurityAndLicense(authId, Permission.Write, tenantId, financialYearId);
+        System.IO.DirectoryInfo fiscalYearPath = CheckSage50UserSecurityAndLicense(authId, Permission.LedgerBookingUpdating, tenantId, financialYearId);
 
         var validator = new LedgerBookingValidator();
         // Unlike Create, no defaults are filled, so tax rate fields are stored as sent.
@@ -83,7 +83,7 @@ public class LedgerBookingAppService : AppServiceBase, ILedgerBookingAppService
         if (ledgerBookings == null || ledgerBookings.Count() == 0 || ledgerBookings.Where(item => item == null).Any())
             throw new ValidationException("Missing Bookings");
 
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.Delete, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.LedgerBookingDeleting, tenantId, financialYearId);
         // Deleting is not validated; only the null and empty checks above apply.
         SesamDalService.BelegDelete(path.FullName, ledgerBookings);
 
@@ -93,7 +93,7 @@ public class LedgerBookingAppService : AppServiceBase, ILedgerBookingAppService
     public IEnumerable<LedgerBooking> GetByValueDate(string authId, string tenantId, string financialYearId,
         DateTime valueFromDate, DateTime valueToDate, int limit, int offset)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.Read, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.LedgerBookingReading, tenantId, financialYearId);
 
         var bookings = SesamDalService.BelegFindByValueDate(path.FullName, valueFromDate, valueToDate, limit, offset);
 
@@ -116,7 +116,7 @@ public class LedgerBookingAppService : AppServiceBase, ILedgerBookingAppService
 
     public LedgerBooking GetById(string authId, string tenantId, string financialYearId, int voucherId, int ledgerTransactionId)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.Read, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.LedgerBookingReading, tenantId, financialYearId);
         var booking = SesamDalService.BelegFindByBelegNummer(path.FullName, voucherId);
 
         // An unknown voucher number gives null instead of an exception; ledgerTransactionId is not

@@ -31,7 +31,7 @@ public class ReminderAppService : AppServiceBase, IReminderAppService
 
     public IEnumerable<Reminder> GetAll(string authId, string tenantId, string financialYearId)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.ReminderTool, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.ReminderReading, tenantId, financialYearId);
 
         // One stored record can map to several reminders, so the results are flattened.
         return SesamDalService
@@ -45,7 +45,7 @@ public class ReminderAppService : AppServiceBase, IReminderAppService
     /// </summary>
     public Reminder GetById(string authId, string tenantId, string financialYearId, int reminderId)
     {
-        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.ReminderTool, tenantId, financialYearId);
+        System.IO.DirectoryInfo path = CheckSage50UserSecurityAndLicense(authId, Permission.ReminderReading, tenantId, financialYearId);
 
         return
             SesamDalService

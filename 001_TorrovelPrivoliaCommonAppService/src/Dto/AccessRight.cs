@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0.Dto
 {

@@ -1,5 +1,5 @@
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 using Sesam.Business.Domain;
 using System;
 

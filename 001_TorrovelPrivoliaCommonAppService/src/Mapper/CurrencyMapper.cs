@@ -1,6 +1,6 @@
 using Sesam.Business.Domain;
 using System;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using System.Linq.Expressions;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0.Mapper

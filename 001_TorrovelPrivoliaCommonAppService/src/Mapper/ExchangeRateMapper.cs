@@ -1,8 +1,8 @@
 using Sesam.Business.Domain;
 using System;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using System.Linq.Expressions;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0.Mapper
 {

@@ -1,5 +1,5 @@
 using Sesam.Business.Domain;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using System.Linq.Expressions;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0.Mapper

@@ -1,7 +1,7 @@
 using Sesam.Business.Domain;
 using System;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 using System.Linq.Expressions;
 
 namespace Torrovel.Privolia.Common.AppService.V1_0.Mapper

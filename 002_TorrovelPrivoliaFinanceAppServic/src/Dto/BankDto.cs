@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Base;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Base;
 
 namespace Torrovel.Privolia.Finance.AppService.V1_0.Dto
 {

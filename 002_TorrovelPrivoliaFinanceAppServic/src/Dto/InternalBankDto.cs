@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Base;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Base;
 using Sesam.Business.Domain;
 using System;
 

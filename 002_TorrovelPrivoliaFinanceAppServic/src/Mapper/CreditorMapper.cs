@@ -1,9 +1,9 @@
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Sesam.Business.Domain;
 using Sesam.Business.ExternalAddress;
 using System;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Defaultables;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Defaultables;
 using Sesam.Components;
 using Torrovel.Privolia.Finance.AppService.V1_0.Dto;
 

@@ -1,5 +1,5 @@
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum;
 using Sesam.Business.Domain;
 using System;
 namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper

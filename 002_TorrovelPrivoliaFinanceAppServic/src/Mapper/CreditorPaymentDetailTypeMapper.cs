@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum;
 using Sesam.Business.Domain;
 using System;
 

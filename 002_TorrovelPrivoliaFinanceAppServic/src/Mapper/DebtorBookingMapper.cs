@@ -1,8 +1,8 @@
 using Sesam.Business.Domain;
 using System;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Defaultables;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Defaultables;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum;
 using Sesam.Components;
 using System.Linq;
 using System.Collections.Generic;

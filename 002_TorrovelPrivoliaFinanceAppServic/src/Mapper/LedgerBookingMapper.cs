@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Enum;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum;
 using Sesam.Business.Domain;
 using static Torrovel.Privolia.Finance.AppService.V1_0.Mapper.LedgerTransactionMapper;
 

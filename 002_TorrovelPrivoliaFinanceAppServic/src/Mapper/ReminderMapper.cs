@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Sesam.Business.Domain;
 using System.Collections.Generic;
 using static Sesam.Business.Domain.MahnTool;

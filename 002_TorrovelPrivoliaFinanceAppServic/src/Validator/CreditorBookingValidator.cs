@@ -1,5 +1,5 @@
 using FluentValidation;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 
 namespace Torrovel.Privolia.Finance.AppService.V1_0.Validator;
 

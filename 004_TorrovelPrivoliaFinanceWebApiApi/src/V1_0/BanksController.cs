@@ -17,7 +17,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.FIB32)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.ChiefAccountManager)]
 public class BanksController : BanksControllerBase
 {
     #region Private members

@@ -22,7 +22,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.FIC22, AppServiceDtos.UserRight.FIC20)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.PayablesManager, AppServiceDtos.UserRight.PayablesManager)]
 public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.CreditorBookingsControllerBase
 {
     #region Private members
@@ -55,10 +55,10 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     /// </summary>
     public override IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorBooking> creditorBookings)
     {
-        // Every booking write passes SesamDalService.Sage200SprachCodeDummy as the final argument.
+        // Every booking write passes SesamDalService.CyraliaSprachCodeDummy as the final argument.
         // The read methods take no such argument.
         IEnumerable<CreditorBooking> createdCreditorBookings = CreditorBookingAppService.Create(User.GetSageCloudIdentityId(),
-            tenantId, financialYearId, creditorBookings, SesamDalService.Sage200SprachCodeDummy);
+            tenantId, financialYearId, creditorBookings, SesamDalService.CyraliaSprachCodeDummy);
         // The location text interpolates the returned collection itself, so it holds whatever that
         // collection's ToString yields, not a booking id.
         return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorBookings/{createdCreditorBookings}",
@@ -77,7 +77,7 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
         // throws NullReferenceException.
         IEnumerable<CreditorBooking> updatedCreditorBookings =
             (CreditorBookingAppService as CreditorBookingAppService)
-            .Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorBookings, SesamDalService.Sage200SprachCodeDummy);
+            .Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorBookings, SesamDalService.CyraliaSprachCodeDummy);
         return Ok(updatedCreditorBookings);
     }
 
@@ -90,7 +90,7 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     public IActionResult Delete(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorBooking> creditorBookings)
     {
         (CreditorBookingAppService as CreditorBookingAppService)
-            .Delete(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorBookings, SesamDalService.Sage200SprachCodeDummy);
+            .Delete(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorBookings, SesamDalService.CyraliaSprachCodeDummy);
 
         // Returns 200 with no body. The deleted bookings are not echoed back.
         return Ok();

@@ -22,7 +22,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.FID22, AppServiceDtos.UserRight.FID20)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.ReceivablesManager, AppServiceDtos.UserRight.ReceivablesManager)]
 public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.DebtorBookingsControllerBase
 {
     #region Private members
@@ -54,9 +54,9 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     /// </summary>
     public override IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<DebtorBooking> debtorBookings)
     {
-        // Every booking write passes SesamDalService.Sage200SprachCodeDummy as the final argument.
+        // Every booking write passes SesamDalService.CyraliaSprachCodeDummy as the final argument.
         IEnumerable<DebtorBooking> createdDebtorBookings = DebtorBookingAppService.Create(User.GetSageCloudIdentityId(),
-            tenantId, financialYearId, debtorBookings, SesamDalService.Sage200SprachCodeDummy);
+            tenantId, financialYearId, debtorBookings, SesamDalService.CyraliaSprachCodeDummy);
         // The location text embeds the collection's ToString, not a booking id.
         return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/DebtorBookings/{createdDebtorBookings}",
             createdDebtorBookings);
@@ -74,7 +74,7 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
         // NullReferenceException.
         IEnumerable<DebtorBooking> updatedDebtorBookings =
             (DebtorBookingAppService as DebtorBookingAppService)
-            .Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, debtorBookings, SesamDalService.Sage200SprachCodeDummy);
+            .Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, debtorBookings, SesamDalService.CyraliaSprachCodeDummy);
         // Returns the service's result as 200, even when it is null.
         return Ok(updatedDebtorBookings);
     }
@@ -88,7 +88,7 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     public IActionResult Delete(string tenantId, string financialYearId, [FromBody] IEnumerable<DebtorBooking> debtorBookings)
     {
         (DebtorBookingAppService as DebtorBookingAppService)
-            .Delete(User.GetSageCloudIdentityId(), tenantId, financialYearId, debtorBookings, SesamDalService.Sage200SprachCodeDummy);
+            .Delete(User.GetSageCloudIdentityId(), tenantId, financialYearId, debtorBookings, SesamDalService.CyraliaSprachCodeDummy);
 
         // Returns 200 with no body after the service call completes.
         return Ok();

@@ -1,13 +1,13 @@
 namespace Torrovel.Privolia.Payroll.AppService.V1_0
 {
-    using Infoniqa.Core.WebApi.AppServices.Payroll.V1_0;
+    using Cytarel.Core.WebApi.AppServices.Payroll.V1_0;
     using System;
     using System.Collections.Generic;
     using System.IO;
     using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
     using Torrovel.Privolia.Shared.Sage50Services.Lohn;
     using Torrovel.Privolia.Shared.Sage50Services.Security;
-    using Infoniqa.Core.WebApi.Dtos.Payroll.V1_0;
+    using Cytarel.Core.WebApi.Dtos.Payroll.V1_0;
 
     /// <remarks>
     /// Version V1_0
@@ -31,14 +31,14 @@ namespace Torrovel.Privolia.Payroll.AppService.V1_0
 
         IEnumerable<Employee> IEmployeeAppService.GetAll(string authId, string tenantId, string financialYearId, DateTime lastModifiedDate, int limit, int offset, string orderBy)
         {
-            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.T_14025573_PayrollEmployees, tenantId, financialYearId);
+            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.EmployeesReading, tenantId, financialYearId);
 
             return LohnDalService.EmployeeFindAll(sage50DataPath.FullName, limit, offset, orderBy);
         }
 
         Employee IEmployeeAppService.GetById(string authId, string tenantId, string financialYearId, string employeeId)
         {
-            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.T_14025573_PayrollEmployees, tenantId, financialYearId);
+            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.EmployeesReading, tenantId, financialYearId);
 
             return LohnDalService.EmployeeFindById(sage50DataPath.FullName, employeeId);
         }

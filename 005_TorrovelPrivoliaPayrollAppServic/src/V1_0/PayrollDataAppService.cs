@@ -1,5 +1,5 @@
-using Infoniqa.Core.WebApi.AppServices.Payroll.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Payroll.V1_0;
+using Cytarel.Core.WebApi.AppServices.Payroll.V1_0;
+using Cytarel.Core.WebApi.Dtos.Payroll.V1_0;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Lohn;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -32,7 +32,7 @@ namespace Torrovel.Privolia.Payroll.AppService.V1_0
 
         public IEnumerable<PayrollData> Create(string authId, string tenantId, string financialYearId, IEnumerable<PayrollData> payrollData)
         {
-            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.T_14025572_PayrollDataTransferSalariesAndEmployees, tenantId, financialYearId);
+            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.PayrollCreating, tenantId, financialYearId);
             var payrollDataResult = this.LohnDalService.EmployeeCreate(sage50DataPath.FullName, payrollData);
 
             return payrollDataResult;

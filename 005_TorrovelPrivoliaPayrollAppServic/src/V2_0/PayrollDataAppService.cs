@@ -1,7 +1,7 @@
 namespace Torrovel.Privolia.Payroll.AppService.V2_0
 {
-    using Infoniqa.Core.WebApi.AppServices.Payroll.V2_0;
-    using Infoniqa.Core.WebApi.Dtos.Payroll.V1_0;
+    using Cytarel.Core.WebApi.AppServices.Payroll.V2_0;
+    using Cytarel.Core.WebApi.Dtos.Payroll.V1_0;
     using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
     using Torrovel.Privolia.Shared.Sage50Services.Lohn;
     using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -32,7 +32,7 @@ namespace Torrovel.Privolia.Payroll.AppService.V2_0
 
         public System.Collections.Generic.IEnumerable<PayrollData> GetByEmployeeId(string authId, string tenantId, string financialYearId, string employeeId, DateTime accountingPeriodReferenceDate)
         {
-            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.T_14025571_PayrollDataTransfer, tenantId, financialYearId);
+            DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.PayrollReading, tenantId, financialYearId);
             var payrollData = this.LohnDalService.GetByEmployeeId(sage50DataPath.FullName, tenantId, financialYearId, employeeId, accountingPeriodReferenceDate);
 
             return payrollData;
@@ -40,7 +40,7 @@ namespace Torrovel.Privolia.Payroll.AppService.V2_0
 
         public IEnumerable<PayrollData> GetBySalaryTypeId(string authId, string tenantId, string financialYearId, string salaryTypeId, DateTime accountingPeriodReferenceDate, int limit, int offset, string orderBy)
         {
-            DirectoryInfo sage50DataPath = this.CheckSage50UserSecurityAndLicense(authId, Permission.T_14025571_PayrollDataTransfer, tenantId, financialYearId);
+            DirectoryInfo sage50DataPath = this.CheckSage50UserSecurityAndLicense(authId, Permission.PayrollReading, tenantId, financialYearId);
             var payrollData = this.LohnDalService.GetBySalaryTypeId(sage50DataPath.FullName, tenantId, financialYearId, salaryTypeId, accountingPeriodReferenceDate, limit, offset, orderBy);
 
             return payrollData;

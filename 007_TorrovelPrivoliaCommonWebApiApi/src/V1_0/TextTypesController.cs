@@ -1,6 +1,6 @@
-using Infoniqa.Core.WebApi.AppServices.Common.V1_0;
-using Infoniqa.Core.WebApi.Controllers.Common.V1_0;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0.Enum;
+using Cytarel.Core.WebApi.AppServices.Common.V1_0;
+using Cytarel.Core.WebApi.Controllers.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;

@@ -1,4 +1,4 @@
-using Infoniqa.Core.WebApi.Dtos.Payroll.V1_0;
+using Cytarel.Core.WebApi.Dtos.Payroll.V1_0;
 
 namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
 {

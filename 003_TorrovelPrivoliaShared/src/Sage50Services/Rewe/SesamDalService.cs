@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using Infoniqa.Core.WebApi.Dtos.Finance.V1_0;
-using Torrovel.Privolia.Shared.Constants;
-using Torrovel.Privolia.Shared.Sage50Services.Rewe.DataAccess
-    ;
+using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Sesam.Business;
 using Sesam.Business.Buchen;
 using Sesam.Business.Domain;
@@ -743,7 +740,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
   private Beleg CreateBeleg(DbAccess dbAccess,
                             Dictionary<string, Steuersatz> taxesById,
                             Dictionary<string, Konto> accountsById,
-                            Infoniqa.Core.WebApi.Dtos.Finance.V1_0.LedgerBooking ledgerBooking)
+                            Cytarel.Core.WebApi.Dtos.Finance.V1_0.LedgerBooking ledgerBooking)
   {
    var beleg = new Beleg()
                {
@@ -767,7 +764,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
   private void CreateBuchungFromLedgerTransaction(BelegComposer composer,
                                                   Dictionary<string, Steuersatz> taxesById,
                                                   Dictionary<string, Konto> accountsById,
-                                                  Infoniqa.Core.WebApi.Dtos.Finance.V1_0.LedgerTransaction transaction)
+                                                  Cytarel.Core.WebApi.Dtos.Finance.V1_0.LedgerTransaction transaction)
   {
    var taxId = transaction?.TaxRateId?.Id;
    // A transaction with no explicit tax id but UseDefault set takes the standard tax rate of its
@@ -775,7 +772,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    if (taxId == null && transaction?.TaxRateId.UseDefault == true)
      taxId = accountsById[transaction.AccountId].StandardSteuersatzID;
 
-   var sollHaben = transaction.AccountType == Infoniqa.Core.WebApi.Dtos.Finance.V1_0.Enum.DebitCreditType.Credit
+   var sollHaben = transaction.AccountType == Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum.DebitCreditType.Credit
                   ? SollHaben.Haben
                   : SollHaben.Soll;
 

@@ -1,5 +1,5 @@
 using FluentValidation;
-using Infoniqa.Core.WebApi.Dtos.Common.V1_0;
+using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 
 namespace Torrovel.Privolia.Payroll.AppService.V1_0.Validator
 {

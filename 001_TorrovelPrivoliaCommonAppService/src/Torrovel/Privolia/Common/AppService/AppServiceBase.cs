@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Torrovel.Privolia.Common.AppService.V1_0.Exception;
 using Torrovel.Privolia.Shared;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
