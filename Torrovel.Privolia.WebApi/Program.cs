@@ -51,6 +51,8 @@ builder.Services.AddApiVersioning(options =>
 {
     options.DefaultApiVersion = new ApiVersion(1, 0);
     options.AssumeDefaultVersionWhenUnspecified = true;
+    // The controllers carry no [ApiController], so versioning must apply to every controller.
+    options.UseApiBehavior = false;
 });
 builder.Services.AddAuthentication(SignInHandler.SchemeName).AddSignIn(CustomClaims.SageCloudIdentityId);
 builder.Services.AddAuthorization(options =>

@@ -1,7 +1,6 @@
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
-using Torrovel.Privolia.Shared.Common;
 using Torrovel.Privolia.TenantConfigurationTool.Properties;
 
 namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess

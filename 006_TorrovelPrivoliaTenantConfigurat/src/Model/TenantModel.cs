@@ -1,7 +1,7 @@
 using Torrovel.Privolia.Shared.MandateConfiguration;
 using System.Collections.ObjectModel;
 using System.IO;
-using static Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
+using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 
 namespace Torrovel.Privolia.TenantConfigurationTool.Model
 {
@@ -17,7 +17,10 @@ namespace Torrovel.Privolia.TenantConfigurationTool.Model
         public string SpiSecurityPath { get; set; } = string.Empty;
         public string LicensePath { get; set; } = string.Empty;
         public ObservableCollection<CheckedUser> AllowedUsers { get; set; } = new ObservableCollection<CheckedUser>();
-        public Policy DefaultPolicy { get; set; } = Policy.BLOCK;
+        public Policy DefaultPolicy { get; set; } = Policy.Deny;
+        public string TenantIDDirectoryName { get; set; } = string.Empty;
+        public EditMode EditMode { get; set; }
+        public List<string> Users { get; set; } = new List<string>();
 
         public TenantModel()
         {

@@ -1,5 +1,6 @@
 using Torrovel.Privolia.TenantConfigurationTool.ViewModel;
 using System.Windows;
+using System.Windows.Controls;
 using System.Windows.Input;
 using Application = System.Windows.Application;
 
@@ -18,6 +19,27 @@ namespace Torrovel.Privolia.TenantConfigurationTool.View
 			Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new System.Uri("View\\ModernUIStyle.xaml", System.UriKind.RelativeOrAbsolute) });
 			Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = new System.Uri("View\\AboutWindowStyle.xaml", System.UriKind.RelativeOrAbsolute) });
 			DataContext = new ViewModel.ViewModel();
+			var viewModel = (ViewModel.ViewModel)DataContext;
+			// A tenant chosen by the view model (search) is selected in the tree as well, which
+			// then fills the tenant fields through TreeView_SelectedItemChanged.
+			viewModel.PropertyChanged += (sender, e) =>
+			{
+				if (e.PropertyName == nameof(viewModel.SelectedTreeViewItem)
+					&& tvTenants.ItemContainerGenerator.ContainerFromItem(viewModel.SelectedTreeViewItem) is TreeViewItem item)
+				{
+					item.IsSelected = true;
+				}
+			};
+		}
+
+		/// <summary>
+		/// TreeView.SelectedItem cannot be bound, so the selection is handed to the view model here.
+		/// </summary>
+		private void TreeView_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
+		{
+			var viewModel = (ViewModel.ViewModel)DataContext;
+			viewModel.SelectedTreeViewItem = e.NewValue;
+			viewModel.SelectedTreeViewItemChangedCommand.Execute(null);
 		}
 
 		#region Menu

@@ -35,7 +35,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
         public Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration.Policy DefaultPolicy { get; set; } = Shared.MandateConfiguration.TenantConfiguration.Policy.Allow;
 
         private string tenantConfigurationFilePath;
-        private string tenantSearchId;
+        private string tenantSearchId = string.Empty;
         private object selectedTreeViewItem;
         private string tenantAddButtonText = Resources.Privolia_RestApi_Konfigtool_NewTenant;
         private string deleteTenantText = Resources.Privolia_RestApi_Konfigtool_DeleteTenant;
@@ -440,7 +440,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
             {
                 if (!newTenantText)
                 {
-                    SetTenantMode(newTenantText);
+                    SetTenantMode(true);
                     newTenantText = true;
                 }
                 Tenant = (TenantModel)Convert.ChangeType(selectedItem, type);
@@ -450,7 +450,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
             {
                 if (!newFinancialYearText)
                 {
-                    SetFinancialYearMode(newFinancialYearText);
+                    SetFinancialYearMode(true);
                     newFinancialYearText = true;
                 }
                 var financialYear = (FinancialYearModel)Convert.ChangeType(selectedItem, type);
@@ -702,7 +702,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     out var duplicateFinancialYearMessage))
                 {
                     newFinancialYearText = !newFinancialYearText;
-                    SetFinancialYearMode(newTenantText);
+                    SetFinancialYearMode(newFinancialYearText);
                 }
                 else
                 {
@@ -755,16 +755,16 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                 }
                 else
                 {
-                    newTenantText = true;
-                    SetFinancialYearMode(newTenantText);
+                    newFinancialYearText = true;
+                    SetFinancialYearMode(newFinancialYearText);
                     FinancialYear = new FinancialYearModel();
                 }
             }
             else
             {
                 // Abbruch
-                newTenantText = true;
-                SetFinancialYearMode(newTenantText);
+                newFinancialYearText = true;
+                SetFinancialYearMode(newFinancialYearText);
                 FinancialYear = new FinancialYearModel();
             }
         }
