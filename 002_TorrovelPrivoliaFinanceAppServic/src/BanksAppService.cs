@@ -47,7 +47,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             var bank = SesamDalService.BankFindByID(financeDataPath.FullName, bankId.ToString());
 
-            return new List<BankDto> { BanksMapper.ToBankDto(bank) };
+            return bank == null ? null : new List<BankDto> { BanksMapper.ToBankDto(bank) };
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.PayablesManager, AppServiceDtos.UserRight.PayablesManager)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.PayablesManager)]
 public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.CreditorPaymentDetailsControllerBase
 {
     #region Private members

@@ -19,7 +19,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.PayablesManager, AppServiceDtos.UserRight.PayablesManager)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.PayablesManager)]
 public class CreditorsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.CreditorsControllerBase
 {
     #region Private members

@@ -22,7 +22,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 /// </summary>
 [ApiVersion("1")]
 [Authorize(Policy = "readwrite_access")]
-[RequiredSage50UserRight(AppServiceDtos.UserRight.ReceivablesManager, AppServiceDtos.UserRight.ReceivablesManager)]
+[RequiredSage50UserRight(AppServiceDtos.UserRight.ReceivablesManager)]
 public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.DebtorBookingsControllerBase
 {
     #region Private members
