@@ -1,4 +1,8 @@
+using System.Globalization;
 using Cytarel.Core.WebApi.Dtos.Payroll.V1_0;
+using Microsoft.Data.Sqlite;
+using Sesam.DAL.DbAccess;
+using Torrovel.Privolia.Shared.MandateConfiguration;
 
 namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
 {
@@ -7,6 +11,22 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
     /// </summary>
     public class LohnDalService : ILohnDalService
     {
+        /// <summary>
+        /// The payroll tables in the store of the salary data folder, created when missing. AccountingPeriod holds a day
+        /// of the period as text 'yyyy-MM-dd'.
+        /// </summary>
+        private const string CreateTables =
+            "CREATE TABLE IF NOT EXISTS \"Employee\" (\"EmployeeId\" TEXT PRIMARY KEY, \"Name\" TEXT);" +
+            "CREATE TABLE IF NOT EXISTS \"PayrollData\" (\"EmployeeId\" TEXT, \"SalaryTypeId\" TEXT, \"AccountingPeriod\" TEXT, \"Amount\" REAL);";
+
+        private const string SelectPayrollData = "SELECT \"EmployeeId\", \"SalaryTypeId\", \"AccountingPeriod\", \"Amount\" FROM \"PayrollData\" ";
+
+        /// <summary>
+        /// The columns a list may be ordered by; any other orderBy orders by the first one.
+        /// </summary>
+        private static readonly string[] EmployeeColumns = { "EmployeeId", "Name" };
+        private static readonly string[] PayrollDataColumns = { "SalaryTypeId", "EmployeeId", "AccountingPeriod", "Amount" };
+
         /// <summary>
         /// Initializes a new instance of the <see cref="LohnDalService"/> class.
         /// </summary>
@@ -22,8 +42,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
         /// <returns>A list of employees.</returns>
         public IEnumerable<Employee> EmployeeFindAll(string mandantePath, int limit, int offset, string orderBy)
         {
-            // Delegates to the private implementation, which ignores every argument and returns a
-            // new empty list, so callers get zero employees rather than null.
+            // Offset 1 is the first employee of the order.
             return DalEmployeeFindAll(mandantePath, limit, offset, orderBy);
         }
 
@@ -35,8 +54,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
         /// <returns>An employee or null if not found.</returns>
         public Employee EmployeeFindById(string mandantePath, string employeeId)
         {
-            // The private implementation always returns a newly constructed Employee, so this
-            // never returns null for any id.
+            // Null when the store holds no employee with this id.
             return DalEmployeeFindById(mandantePath, employeeId);
         }
 
@@ -48,7 +66,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
         /// <returns>The created payroll data.</returns>
         public IEnumerable<PayrollData> EmployeeCreate(string mandantePath, IEnumerable<PayrollData> payrollData)
         {
-            // The payroll data passed in is not read; the result is always a new empty list.
+            // All rows are stored in one transaction; the result holds the stored rows.
             return DalEmployeeCreate(mandantePath, payrollData);
         }
 
@@ -73,47 +91,100 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Lohn
 
         private IEnumerable<Employee> DalEmployeeFindAll(string mandantePath, int limit, int offset, string orderBy)
         {
-            // The list stays empty; limit, offset and orderBy are not applied.
-            var employees = new List<Employee>();
-            var previousTime = DateTime.Now;
-            var elapsedMilisec = DateTime.Now.Millisecond - previousTime.Millisecond;
+            using var dbAccess = Open(mandantePath);
+            var sql = $"SELECT \"EmployeeId\", \"Name\" FROM \"Employee\" ORDER BY \"{OrderColumn(EmployeeColumns, orderBy)}\", rowid LIMIT @p0 OFFSET @p1";
+            var employees = Read(Command(dbAccess, sql, limit, offset - 1), ReadEmployee);
             return employees;
         }
 
         private Employee DalEmployeeFindById(string mandantePath, string employeeId)
         {
-            return new Employee();
+            using var dbAccess = Open(mandantePath);
+            return Read(Command(dbAccess, "SELECT \"EmployeeId\", \"Name\" FROM \"Employee\" WHERE \"EmployeeId\" = @p0", employeeId), ReadEmployee).FirstOrDefault();
         }
 
         private IEnumerable<PayrollData> DalEmployeeCreate(string mandantePath, IEnumerable<PayrollData> payrollData)
         {
-            var actualMonthData = new List<PayrollData>();
-            var employee = new Employee();
-            var previousTime = DateTime.Now;
-            var elapsedMilisec = DateTime.Now.Millisecond - previousTime.Millisecond;
+            var actualMonthData = payrollData.ToList();
+            using var dbAccess = Open(mandantePath);
+            using var transaction = dbAccess.DbConnection.BeginTransaction();
+            foreach (var data in actualMonthData)
+            {
+                using var command = Command(dbAccess, "INSERT INTO \"PayrollData\" (\"EmployeeId\", \"SalaryTypeId\", \"AccountingPeriod\", \"Amount\") VALUES (@p0, @p1, @p2, @p3)",
+                    data.EmployeeId, data.SalaryTypeId, Day(data.AccountingPeriod), data.Amount);
+                command.Transaction = transaction;
+                command.ExecuteNonQuery();
+            }
+            transaction.Commit();
 
             return actualMonthData;
         }
 
         private IEnumerable<PayrollData> DalGetByEmployeeId(string mandantePath, string tenantId, string financialYearId, string employeeId, DateTime accountingPeriodReferenceDate)
         {
-            var actualMonthData = new List<PayrollData>();
-            var employee = new Employee();
-            var previousTime = DateTime.Now;
-            var elapsedMilisec = DateTime.Now.Millisecond - previousTime.Millisecond;
+            using var dbAccess = Open(mandantePath);
+            var sql = SelectPayrollData + "WHERE \"EmployeeId\" = @p0 AND substr(\"AccountingPeriod\", 1, 7) = @p1 ORDER BY \"SalaryTypeId\", rowid";
+            var actualMonthData = Read(Command(dbAccess, sql, employeeId, Month(accountingPeriodReferenceDate)), ReadPayrollData);
 
             return actualMonthData;
         }
 
         private IEnumerable<PayrollData> DalGetBySalaryTypeId(string mandantePath, string tenantId, string financialYearId, string salaryTypeId, DateTime accountingPeriodReferenceDate, int limit, int offset, string orderBy)
         {
-            var actualMonthData = new List<PayrollData>();
-            var employee = new Employee();
-            var previousTime = DateTime.Now;
-            var elapsedMilisec = DateTime.Now.Millisecond - previousTime.Millisecond;
+            using var dbAccess = Open(mandantePath);
+            var sql = SelectPayrollData + $"WHERE \"SalaryTypeId\" = @p0 AND substr(\"AccountingPeriod\", 1, 7) = @p1 ORDER BY \"{OrderColumn(PayrollDataColumns, orderBy)}\", rowid LIMIT @p2 OFFSET @p3";
+            var actualMonthData = Read(Command(dbAccess, sql, salaryTypeId, Month(accountingPeriodReferenceDate), limit, offset - 1), ReadPayrollData);
 
             return actualMonthData;
         }
 
+        /// <summary>
+        /// Opens the store of the salary data folder through the data layer and creates the payroll tables if missing.
+        /// </summary>
+        private static DbAccess Open(string mandantePath)
+        {
+            var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
+            using var command = Command(dbAccess, CreateTables);
+            command.ExecuteNonQuery();
+            return dbAccess;
+        }
+
+        private static SqliteCommand Command(DbAccess dbAccess, string sql, params object[] args)
+        {
+            var command = dbAccess.DbConnection.CreateCommand();
+            command.CommandText = sql;
+            for (var i = 0; i < args.Length; i++)
+                command.Parameters.AddWithValue($"@p{i}", args[i] ?? DBNull.Value);
+            return command;
+        }
+
+        private static List<T> Read<T>(SqliteCommand command, Func<SqliteDataReader, T> read)
+        {
+            using (command)
+            using (var reader = command.ExecuteReader())
+            {
+                var result = new List<T>();
+                while (reader.Read())
+                    result.Add(read(reader));
+                return result;
+            }
+        }
+
+        private static Employee ReadEmployee(SqliteDataReader reader) =>
+            new Employee { EmployeeId = reader.GetValue(0) as string, Name = reader.GetValue(1) as string };
+
+        private static PayrollData ReadPayrollData(SqliteDataReader reader) => new PayrollData
+        {
+            EmployeeId = reader.GetValue(0) as string,
+            SalaryTypeId = reader.GetValue(1) as string,
+            AccountingPeriod = DateTime.ParseExact(reader.GetString(2), "yyyy-MM-dd", CultureInfo.InvariantCulture),
+            Amount = reader.GetDecimal(3),
+        };
+
+        private static string OrderColumn(string[] columns, string orderBy) => columns.Contains(orderBy) ? orderBy : columns[0];
+
+        private static string Day(DateTime date) => date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+
+        private static string Month(DateTime date) => date.ToString("yyyy-MM", CultureInfo.InvariantCulture);
     }
 }
