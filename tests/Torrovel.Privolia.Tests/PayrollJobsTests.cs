@@ -89,4 +89,12 @@ public class PayrollJobsTests
         Assert.Equal(new[] { "E2", "E3" }, page.Select(d => d.EmployeeId));
         Assert.Equal(new[] { 4000m, 5000m, 6000m }, byAmount.Select(d => d.Amount));
     }
+
+    [Fact]
+    public async Task Payroll_switched_off_in_the_settings_serves_no_payroll_routes()
+    {
+        using var api = new TestApi(payrollEnabled: false);
+        Assert.Equal(HttpStatusCode.NotFound, (await api.Client().GetAsync(TestApi.Base + "Employees")).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await api.Client().GetAsync(TestApi.Base + "PaymentTerms")).StatusCode);
+    }
 }

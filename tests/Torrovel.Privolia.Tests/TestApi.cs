@@ -24,7 +24,7 @@ internal sealed class TestApi : IDisposable
 
     public string SalaryPath { get; }
 
-    public TestApi(string allowedUsers = "<User>Anna</User><User>Ben</User>", string defaultPolicy = "Deny", bool licenceChecking = false)
+    public TestApi(string allowedUsers = "<User>Anna</User><User>Ben</User>", string defaultPolicy = "Deny", bool licenceChecking = false, bool payrollEnabled = true)
     {
         SalaryPath = Directory.CreateDirectory(Path.Combine(Mandate.Path, "salary")).FullName;
         var configFile = Path.Combine(Mandate.Path, "TenantConfiguration.xml");
@@ -38,8 +38,10 @@ internal sealed class TestApi : IDisposable
               <AllowedUsers>{allowedUsers}</AllowedUsers><DefaultPolicy>{defaultPolicy}</DefaultPolicy>
             </Tenant></Tenants><Logging><LogLevel>INFO</LogLevel><LogfilesLocation /></Logging></TenantConfiguration>
             """);
-        factory = new WebApplicationFactory<Program>().WithWebHostBuilder(builder => builder.ConfigureAppConfiguration(
-            (_, configuration) => configuration.AddInMemoryCollection(new Dictionary<string, string?> { ["Sage50Configuration:MandantConfigFileName"] = configFile })));
+        factory = new WebApplicationFactory<Program>().WithWebHostBuilder(builder => builder
+            .UseSetting("WebApiOptions:IsPayrollEnabled", payrollEnabled.ToString())
+            .ConfigureAppConfiguration((_, configuration) => configuration.AddInMemoryCollection(
+                new Dictionary<string, string?> { ["Sage50Configuration:MandantConfigFileName"] = configFile })));
         factory.StartServer();
         SharedWebApiConfiguration.IsLicenceCheckingEnabled = licenceChecking;
     }
