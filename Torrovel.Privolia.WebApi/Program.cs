@@ -75,7 +75,6 @@ app.UseExceptionHandler(errorApp => errorApp.Run(async context =>
     context.Response.StatusCode = statusCode;
     await context.Response.WriteAsJsonAsync(new ErrorResponse { HttpStatusCode = statusCode, Message = exception.GetAllMessages() });
 }));
-app.UseSerilogRequestLogging();
 app.UseAuthentication();
 app.UseAuthorization();
 app.MapControllers();

@@ -12,7 +12,7 @@ using Torrovel.Privolia.Shared.Sage50Services.Security;
 namespace Torrovel.Privolia.Finance.AppService.V1_0;
 
 /// <summary>
-/// Reads dunning reminders of one company and fiscal year; needs the ReminderTool permission.
+/// Reads dunning reminders of one company and fiscal year; needs the ReminderReading permission.
 /// </summary>
 public class ReminderAppService : AppServiceBase, IReminderAppService
 {

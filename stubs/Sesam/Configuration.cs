@@ -35,7 +35,7 @@ namespace Sesam.Components.Configuration
 
     public static class ConfigurationFactoryRegistry
     {
-        public static IMandateConfigurationFactory ConfigurationFactory { get; set; } = new MandateConfigurationFactory();
+        public static IMandateConfigurationFactory ConfigurationFactory { get; } = new MandateConfigurationFactory();
     }
 }
 

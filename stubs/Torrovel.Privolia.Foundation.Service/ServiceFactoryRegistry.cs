@@ -1,6 +1,5 @@
 // Stand-in for the host product's user, rights and licence services: the registry of the service
-// factory, with a default factory and a setter, like the project's own registries.
-using System.Runtime.CompilerServices;
+// factory, which always hands out the default factory.
 
 namespace Torrovel.Privolia.Foundation.Service;
 
@@ -27,24 +26,5 @@ public class ServiceFactory : IServiceFactory
 
 public static class ServiceFactoryRegistry
 {
-    private static IServiceFactory serviceFactory;
-
-    static ServiceFactoryRegistry()
-    {
-        ServiceFactory = new ServiceFactory();
-    }
-
-    public static IServiceFactory ServiceFactory
-    {
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        get
-        {
-            return serviceFactory;
-        }
-        [MethodImpl(MethodImplOptions.Synchronized)]
-        set
-        {
-            serviceFactory = value;
-        }
-    }
+    public static IServiceFactory ServiceFactory { get; } = new ServiceFactory();
 }

@@ -69,7 +69,8 @@ public class CommonJobsTests
     public async Task Currencies_are_listed_and_read()
     {
         using var api = new TestApi();
-        api.Mandate.Sql("INSERT INTO Waehrung (Kuerzel, Name, Kurs, Einheiten, IstAktiviert) VALUES ('CHF', 'Franken', 1, 1, 1), ('EUR', 'Euro', 0.95, 100, 1)");
+        foreach (var (id, name, rate, units) in new[] { ("CHF", "Franken", 1.0, 1), ("EUR", "Euro", 0.95, 100) })
+            api.Mandate.Sql("INSERT INTO Waehrung (Kuerzel, Name, Kurs, Einheiten, IstAktiviert) VALUES (@p0, @p1, @p2, @p3, @p4)", id, name, rate, units, 1);
         var currencies = await api.Get<List<Currency>>("Currencies");
         var euro = await api.Get<Currency>("Currencies/EUR");
         Assert.Equal(new[] { "CHF", "EUR" }, currencies.Select(c => c.CurrencyId).Order());
@@ -80,8 +81,8 @@ public class CommonJobsTests
     public async Task Exchange_rates_are_listed_and_read_by_currency_and_day()
     {
         using var api = WithCompany();
-        api.Mandate.Sql("INSERT INTO Waehrung (Kuerzel, Name, Kurs, Einheiten, IstAktiviert) VALUES ('EUR', 'Euro', 0.95, 1, 1)");
-        api.Mandate.Sql("INSERT INTO Tageskurs (Kuerzel, GueltigAbDatumZeitUTC, MittelKurs) VALUES ('EUR', '2026-03-01', 0.93)");
+        api.Mandate.Sql("INSERT INTO Waehrung (Kuerzel, Name, Kurs, Einheiten, IstAktiviert) VALUES (@p0, @p1, @p2, @p3, @p4)", "EUR", "Euro", 0.95, 1, 1);
+        api.Mandate.Sql("INSERT INTO Tageskurs (Kuerzel, GueltigAbDatumZeitUTC, MittelKurs) VALUES (@p0, @p1, @p2)", "EUR", "2026-03-01", 0.93);
         var rates = await api.Get<List<ExchangeRate>>("ExchangeRates");
         var daily = await api.Get<ExchangeRate>("ExchangeRates/EUR?dayDate=2026-03-15");
         var fixedRate = await api.Get<ExchangeRate>("ExchangeRates/EUR?dayDate=2026-02-15");

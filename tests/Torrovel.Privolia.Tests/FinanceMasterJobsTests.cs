@@ -19,9 +19,11 @@ public class FinanceMasterJobsTests
     {
         var api = new TestApi();
         api.Mandate.Dal.AdresseCreate(api.Mandate.Path, new[] { new Adresse { AdresseID = "A1", Firma = "Alpha AG", Ort = "Bern" }, new Adresse { AdresseID = "A2", Firma = "Beta AG", Ort = "Basel" } });
-        api.Mandate.Sql("INSERT INTO Kontakt (AdresseID, KontaktTyp, Name, Vorname) VALUES ('A1', 'Lieferant', 'Muster', 'Eva')");
-        api.Mandate.Sql("INSERT INTO Bank (BankId, BankZeile1, BankZeile4, Swift) VALUES ('100', 'Kantonalbank', '3000 Bern', 'KBBECH22'), ('200', 'Postbank', '8000 Zuerich', 'POFICHBE')");
-        api.Mandate.Sql("INSERT INTO Mahnverfahren (MahnverfahrenID, Name) VALUES (1, 'Standard'), (2, 'Streng')");
+        api.Mandate.Sql("INSERT INTO Kontakt (AdresseID, KontaktTyp, Name, Vorname) VALUES (@p0, @p1, @p2, @p3)", "A1", "Lieferant", "Muster", "Eva");
+        foreach (var (id, name, city, swift) in new[] { ("100", "Testbank Nord", "3000 Bern", "TSTNCHAA"), ("200", "Testbank Sued", "8000 Zuerich", "TSTSCHBB") })
+            api.Mandate.Sql("INSERT INTO Bank (BankId, BankZeile1, BankZeile4, Swift) VALUES (@p0, @p1, @p2, @p3)", id, name, city, swift);
+        foreach (var (id, name) in new[] { (1, "Standard"), (2, "Streng") })
+            api.Mandate.Sql("INSERT INTO Mahnverfahren (MahnverfahrenID, Name) VALUES (@p0, @p1)", id, name);
         return api;
     }
 
@@ -54,18 +56,19 @@ public class FinanceMasterJobsTests
         var banks = await api.Get<List<BankDto>>(FinanceBase + "Banks");
         var bank = await api.Get<List<BankDto>>(FinanceBase + "Banks/200");
         Assert.Equal(new[] { "100", "200" }, banks.Select(b => b.BankId).Order());
-        Assert.Equal(("Postbank", "8000 Zuerich", "POFICHBE"), (Assert.Single(bank).BankAddress1, bank[0].BankAddress4, bank[0].Swift));
+        Assert.Equal(("Testbank Sued", "8000 Zuerich", "TSTSCHBB"), (Assert.Single(bank).BankAddress1, bank[0].BankAddress4, bank[0].Swift));
     }
 
     [Fact]
     public async Task Internal_banks_are_listed_and_read_by_id()
     {
         using var api = Seeded();
-        api.Mandate.Sql("INSERT INTO InterneBank (InterneBankID, BankID, FibuKontoID, KontoNummerIBAN, Kreditlimite) VALUES ('1', '100', '1020', 'CH9300762011623852957', 5000), ('2', '200', '1020', '', 0)");
+        foreach (var (id, bank, iban, limit) in new[] { ("1", "100", "CH0012345678901234567", 5000), ("2", "200", "", 0) })
+            api.Mandate.Sql("INSERT INTO InterneBank (InterneBankID, BankID, FibuKontoID, KontoNummerIBAN, Kreditlimite) VALUES (@p0, @p1, @p2, @p3, @p4)", id, bank, "1020", iban, limit);
         var internalBanks = await api.Get<List<InternalBankDto>>(FinanceBase + "InternalBanks");
         var internalBank = await api.Get<List<InternalBankDto>>(FinanceBase + "InternalBanks/1");
         Assert.Equal(new[] { "1", "2" }, internalBanks.Select(b => b.InternalBankId).Order());
-        Assert.Equal(("100", "1020", "CH9300762011623852957", 5000m), (Assert.Single(internalBank).BankId, internalBank[0].FibuAccountId, internalBank[0].AccountNumberIban, internalBank[0].CreditLimit));
+        Assert.Equal(("100", "1020", "CH0012345678901234567", 5000m), (Assert.Single(internalBank).BankId, internalBank[0].FibuAccountId, internalBank[0].AccountNumberIban, internalBank[0].CreditLimit));
         Assert.Empty(await api.Get<List<InternalBankDto>>(FinanceBase + "InternalBanks/9"));
     }
 
@@ -135,7 +138,7 @@ public class FinanceMasterJobsTests
     {
         using var api = WithCreditors();
         var iban = Detail("HAUPT", "100", isDefault: true);
-        iban.AccountIbanNumber = "CH9300762011623852957";
+        iban.AccountIbanNumber = "CH0012345678901234567";
         var created = await Send(api, "POST", "CreditorPaymentDetails", new[] { iban, Detail("POST", "200") });
         var updated = await Send(api, "PUT", "CreditorPaymentDetails", new[] { Detail("POST", "100") });
         var all = await api.Get<List<CreditorPaymentDetail>>("CreditorPaymentDetails/Creditors/1");
@@ -144,7 +147,7 @@ public class FinanceMasterJobsTests
         // The IBAN wins over the payment type; the new default takes the flag from the creditor's standard connection.
         Assert.Equal(new[] { ("HAUPT", CreditorPaymentDetailType.PostButton, true, ""), ("POST", CreditorPaymentDetailType.Giro, false, "30-1234-5") },
             all.OrderBy(d => d.ExternalDescription).Select(d => (d.ExternalDescription, d.PaymentType, d.IsDefault, d.AccountNumber)));
-        Assert.Equal(("100", "KBBECH22", "3000", "Bern", "30-1234-5"), (post.ClearingNumber, post.Bic, post.PostalCode, post.City, post.PostalAccountNumber));
+        Assert.Equal(("100", "TSTNCHAA", "3000", "Bern", "30-1234-5"), (post.ClearingNumber, post.Bic, post.PostalCode, post.City, post.PostalAccountNumber));
         Assert.Equal(HttpStatusCode.NotImplemented, (await api.Client().GetAsync(TestApi.Base + "CreditorPaymentDetails/1")).StatusCode);
     }
 
@@ -167,10 +170,10 @@ public class FinanceMasterJobsTests
         await Send(api, "POST", "Debtors", new[] { NewDebtor("Kunde") });
         var updated = await Send(api, "PUT", "Debtors", new[] { NewDebtor("Neu", 1, "2001") });
         var debtor = await api.Get<List<Debtor>>("Debtors/1");
-        var foreign = await api.Get<Debtor>("Debtors/1/EUR");
+        var foreign = await api.Get<Debtor>("Debtors/1/EUR?includeSubresource=true");
         Assert.Equal(HttpStatusCode.OK, updated.StatusCode);
         Assert.Equal(("Neu", "2001"), (Assert.Single(debtor).Name, debtor[0].AccountId));
-        Assert.Equal("EUR", foreign.CurrencyId);
+        Assert.Equal(("EUR", "Beta AG"), (foreign.CurrencyId, foreign.Address!.Name));
         Assert.Equal(HttpStatusCode.NotFound, (await api.Client().GetAsync(TestApi.Base + "Debtors/1/CHF")).StatusCode);
     }
 

@@ -12,7 +12,7 @@ using AppServiceDtos = Torrovel.Privolia.Finance.AppService.V1_0.Dto;
 namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 
 /// <summary>
-/// Requests must pass the readwrite_access policy and the FIB32 user-right check before any action
+/// Requests must pass the readwrite_access policy and the ChiefAccountManager user-right check before any action
 /// runs.
 /// </summary>
 [ApiVersion("1")]

@@ -17,7 +17,7 @@ using AppServiceDtos = Torrovel.Privolia.Finance.AppService.V1_0.Dto;
 namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 
 /// <summary>
-/// Both FIC22 and FIC20 are handed to the rights attribute. The attribute decides how they combine,
+/// PayablesManager is handed to the rights attribute. The attribute decides how it is checked,
 /// not this class.
 /// </summary>
 [ApiVersion("1")]

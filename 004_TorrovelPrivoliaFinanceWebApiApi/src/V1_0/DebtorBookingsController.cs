@@ -17,7 +17,7 @@ using AppServiceDtos = Torrovel.Privolia.Finance.AppService.V1_0.Dto;
 namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0;
 
 /// <summary>
-/// Requests must pass readwrite_access and the FID22 and FID20 rights check handled by the
+/// Requests must pass readwrite_access and the ReceivablesManager rights check handled by the
 /// attribute.
 /// </summary>
 [ApiVersion("1")]

@@ -100,7 +100,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             var principal = this.User.GetSageCloudIdentityId();
             // Returns 404 when this debtor has no master data in the given currency.
-            var debtor= this.DebtorAppService.GetByIdAndCurrencyId(principal, tenantId, financialYearId, debtorId, currencyId);
+            var debtor= this.DebtorAppService.GetByIdAndCurrencyId(principal, tenantId, financialYearId, debtorId, currencyId, includeSubresource);
             return debtor == null ? (IActionResult)this.NotFound() : this.Ok(debtor);
         }
 

@@ -16,13 +16,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IAccountAppService AccountAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Account>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{accountId}")]
-        [ProducesResponseType(typeof(Account), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string accountId);
     }
 
@@ -34,18 +30,12 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IAddressAppService AddressAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Address>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "AddressId");
 
         [HttpGet("{addressId}")]
-        [ProducesResponseType(typeof(Address), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string addressId);
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<Address>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<Address> addresses);
     }
 
@@ -57,13 +47,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IContactPersonAppService ContactPersonAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "contactPersonId");
 
         [HttpGet("{contactPersonId}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string contactPersonId);
     }
 
@@ -75,13 +61,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ICostCenterCostUnitAppService CostCenterCostUnitAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<CostCenterCostUnit>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{costCenterCostUnitId}")]
-        [ProducesResponseType(typeof(CostCenterCostUnit), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string costCenterCostUnitId);
     }
 
@@ -93,13 +75,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ICostTypeAppService CostTypeAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{costTypeId}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string costTypeId);
     }
 
@@ -111,13 +89,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ICurrencyAppService CurrencyAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Currency>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{currencyId}")]
-        [ProducesResponseType(typeof(Currency), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string currencyId);
     }
 
@@ -129,13 +103,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IExchangeRateAppService ExchangeRateAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<ExchangeRate>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{currencyId}")]
-        [ProducesResponseType(typeof(ExchangeRate), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string currencyId, [FromQuery] DateTime dayDate, [FromQuery] BookingType bookingType);
     }
 
@@ -147,13 +117,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IFinancialYearAppService FinancialYearAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<FinancialYear>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{financialYearId}")]
-        [ProducesResponseType(typeof(FinancialYear), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId);
     }
 
@@ -165,13 +131,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IPaymentTermAppService PaymentTermAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<PaymentTerm>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{paymentTermId}")]
-        [ProducesResponseType(typeof(PaymentTerm), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string paymentTermId);
     }
 
@@ -183,13 +145,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected IPurchasePersonAppService PurchasePersonAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "purchasePersonId");
 
         [HttpGet("{purchasePersonId}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string purchasePersonId);
     }
 
@@ -201,13 +159,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ISalesPersonAppService SalesPersonAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "salesPersonId");
 
         [HttpGet("{salesPersonId}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string salesPersonId);
     }
 
@@ -219,13 +173,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ITaxRateAppService TaxRateAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<TaxRate>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{taxId}")]
-        [ProducesResponseType(typeof(TaxRate), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string taxId, [FromQuery] DateTime dayDate);
     }
 
@@ -237,13 +187,9 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ITenantAppService TenantAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Tenant>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "tenantId");
 
         [HttpGet("{tenantId}")]
-        [ProducesResponseType(typeof(Tenant), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId);
     }
 
@@ -255,18 +201,12 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V1_0
         protected ITextTypeAppService TextTypeAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "type");
 
         [HttpGet("{type}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByType(string tenantId, string financialYearId, TextTypeType type);
 
         [HttpGet("{type}/{textTypeId}")]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByTypeAndTextTypeId(string tenantId, string financialYearId, TextTypeType type, string textTypeId);
     }
 }
@@ -283,8 +223,6 @@ namespace Cytarel.Core.WebApi.Controllers.Common.V2_0
         protected IAddressAppService AddressAppService { get; }
 
         [HttpPut]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<Address> addresses);
     }
 }

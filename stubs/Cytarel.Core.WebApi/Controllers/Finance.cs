@@ -14,13 +14,9 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected ICreditorBookingAppService CreditorBookingAppService { get; }
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<CreditorBooking>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorBooking> creditorBookings);
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<CreditorBooking>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetByCreditorIdAndVoucherDate(string tenantId, string financialYearId, [FromQuery] int creditorIdFrom = 0, [FromQuery] int creditorIdTo = 99999999,
             [FromQuery] DateTime? voucherDateFrom = null, [FromQuery] DateTime? voucherDateTo = null, [FromQuery] int limit = 50, [FromQuery] int offset = 0);
     }
@@ -33,28 +29,18 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected ICreditorPaymentDetailAppService CreditorPaymentDetailAppService { get; }
 
         [HttpGet("{creditorPaymentDetailId:int}")]
-        [ProducesResponseType(typeof(CreditorPaymentDetail), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, int creditorPaymentDetailId);
 
         [HttpGet("Creditors/{creditorId:int}/{externalDescription}")]
-        [ProducesResponseType(typeof(CreditorPaymentDetail), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByCreditorIdAndExternalDescription(string tenantId, string financialYearId, string externalDescription, int creditorId);
 
         [HttpGet("Creditors/{creditorId:int}")]
-        [ProducesResponseType(typeof(IEnumerable<CreditorPaymentDetail>), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByCreditorId(string tenantId, string financialYearId, int creditorId);
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<CreditorPaymentDetail>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails);
 
         [HttpPut]
-        [ProducesResponseType(typeof(IEnumerable<CreditorPaymentDetail>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails);
     }
 
@@ -66,23 +52,15 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected ICreditorAppService CreditorAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Creditor>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "creditorId", [FromQuery] bool includeSubresource = false);
 
         [HttpGet("{creditorId:int}")]
-        [ProducesResponseType(typeof(IEnumerable<Creditor>), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, int creditorId, [FromQuery] bool includeSubresource = false);
 
         [HttpGet("{creditorId:int}/{currencyId}")]
-        [ProducesResponseType(typeof(Creditor), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByIdAndCurrencyId(string tenantId, string financialYearId, int creditorId, string currencyId, [FromQuery] bool includeSubresource = false);
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<Creditor>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<Creditor> creditors);
     }
 
@@ -94,13 +72,9 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected IDebtorBookingAppService DebtorBookingAppService { get; }
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<DebtorBooking>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<DebtorBooking> debtorBookings);
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<DebtorBooking>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetByDebtorIdAndVoucherDate(string tenantId, string financialYearId, [FromQuery] int debtorIdFrom = 0, [FromQuery] int debtorIdTo = 99999999,
             [FromQuery] DateTime? voucherDateFrom = null, [FromQuery] DateTime? voucherDateTo = null, [FromQuery] int limit = 50, [FromQuery] int offset = 0);
     }
@@ -113,23 +87,15 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected IDebtorAppService DebtorAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Debtor>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "debtorId", [FromQuery] bool includeSubresource = false);
 
         [HttpGet("{debtorId:int}")]
-        [ProducesResponseType(typeof(IEnumerable<Debtor>), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, int debtorId, [FromQuery] bool includeSubresource = false);
 
         [HttpGet("{debtorId:int}/{currencyId}")]
-        [ProducesResponseType(typeof(Debtor), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByIdAndCurrencyId(string tenantId, string financialYearId, int debtorId, string currencyId, [FromQuery] bool includeSubresource = false);
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<Debtor>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<Debtor> debtors);
     }
 
@@ -141,18 +107,12 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected ILedgerBookingAppService LedgerBookingAppService { get; }
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<LedgerBooking>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<LedgerBooking> ledgerBookings);
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<LedgerBooking>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetByValueDate(string tenantId, string financialYearId, [FromQuery] DateTime valueFromDate, [FromQuery] DateTime valueToDate, [FromQuery] int limit = 50, [FromQuery] int offset = 0);
 
         [HttpGet("{ledgerTransactionId:int}")]
-        [ProducesResponseType(typeof(LedgerBooking), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, int ledgerTransactionId, [FromQuery] int voucherId);
     }
 
@@ -164,13 +124,9 @@ namespace Cytarel.Core.WebApi.Controllers.Finance.V1_0
         protected IReminderAppService ReminderAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Reminder>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
         [HttpGet("{reminderId:int}")]
-        [ProducesResponseType(typeof(Reminder), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, int reminderId);
     }
 }

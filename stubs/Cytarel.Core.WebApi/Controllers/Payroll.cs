@@ -15,13 +15,9 @@ namespace Cytarel.Core.WebApi.Controllers.Payroll.V1_0
         protected IEmployeeAppService EmployeeAppService { get; }
 
         [HttpGet]
-        [ProducesResponseType(typeof(IEnumerable<Employee>), 200)]
-        [ProducesResponseType(204)]
         public abstract IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] DateTime lastModifiedDate, [FromQuery] int limit = 50, [FromQuery] int offset = 1, [FromQuery] string orderBy = "EmployeeId");
 
         [HttpGet("{employeeId}")]
-        [ProducesResponseType(typeof(Employee), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetById(string tenantId, string financialYearId, string employeeId);
     }
 
@@ -33,8 +29,6 @@ namespace Cytarel.Core.WebApi.Controllers.Payroll.V1_0
         protected IPayrollDataAppService PayrollDataAppService { get; }
 
         [HttpPost]
-        [ProducesResponseType(typeof(IEnumerable<PayrollData>), 201)]
-        [ProducesResponseType(400)]
         public abstract IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<PayrollData> payrollData);
     }
 }
@@ -51,13 +45,9 @@ namespace Cytarel.Core.WebApi.Controllers.Payroll.V2_0
         protected IPayrollDataAppService PayrollDataAppService { get; }
 
         [HttpGet("Employees/{employeeId}")]
-        [ProducesResponseType(typeof(IEnumerable<PayrollData>), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetByEmployeeId(string tenantId, string financialYearId, string employeeId, [FromQuery] DateTime accountingPeriodReferenceDate);
 
         [HttpGet("SalaryTypes/{salaryTypeId}")]
-        [ProducesResponseType(typeof(IEnumerable<PayrollData>), 200)]
-        [ProducesResponseType(404)]
         public abstract IActionResult GetBySalaryTypeId(string tenantId, string financialYearId, string salaryTypeId, [FromQuery] DateTime accountingPeriodReferenceDate,
             [FromQuery] int limit = 50, [FromQuery] int offset = 1, [FromQuery] string orderBy = "SalaryTypeId");
     }
