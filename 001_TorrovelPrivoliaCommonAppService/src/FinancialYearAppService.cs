@@ -2,6 +2,7 @@ using Cytarel.Core.WebApi.AppServices.Common.V1_0;
 using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Sage.CRE.DataModel.Rewe.QueryPoints;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
+using Torrovel.Privolia.Shared.Exceptions;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -22,7 +23,7 @@ public class FinancialYearAppService : AppServiceBase, IFinancialYearAppService
     {
         CheckSage50UserSecurityAndLicense(authId, Permission.FinancialyearReading, tenantId, financialYearId);
 
-        var financialYears = GetFinancialYearConfigurationData().OrderBy(data => data.TenantID).ToList();
+        var financialYears = GetFinancialYearConfigurationData(tenantId).OrderBy(data => data.TenantID).ToList();
 
         var retVal = new List<FinancialYear>();
         foreach (var financialYear in financialYears)
@@ -53,7 +54,7 @@ public class FinancialYearAppService : AppServiceBase, IFinancialYearAppService
                     var financialYearElement = FinancialYearMapper.ToFinancialYear(settings, financialYear.FinancialYearID);
                     retVal.Add(financialYearElement);
                 }
-                catch { } // not allowed to open that fy, don't take this element
+                catch (AppServiceException) { } // not allowed to open that fy, don't take this element
             }
         }
         return retVal;

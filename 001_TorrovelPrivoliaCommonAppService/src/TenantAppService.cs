@@ -3,6 +3,7 @@ using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Sage.CRE.DataModel.Rewe.QueryPoints;
 using Torrovel.Privolia.Common.AppService.V1_0.Mapper;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
+using Torrovel.Privolia.Shared.Exceptions;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
 
@@ -22,7 +23,7 @@ public class TenantAppService : AppServiceBase, ITenantAppService
     {
         CheckSage50UserSecurityAndLicense(authId, Permission.TenantReading, tenantId, financialYearId);
 
-        var financialYears = GetFinancialYearConfigurationData().OrderBy(data => data.TenantID).ToList();
+        var financialYears = GetFinancialYearConfigurationData(tenantId).DistinctBy(o => o.TenantID).OrderBy(data => data.TenantID).ToList();
 
         var retVal = new List<Tenant>();
         foreach (var financialYear in financialYears)
@@ -54,7 +55,7 @@ public class TenantAppService : AppServiceBase, ITenantAppService
                     var tenant = TenantMapper.ToTenant(settings, financialYear.TenantID);
                     retVal.Add(tenant);
                 }
-                catch { } // not allowed to open that fy, don't take this element
+                catch (AppServiceException) { } // not allowed to open that fy, don't take this element
             }
         }
 

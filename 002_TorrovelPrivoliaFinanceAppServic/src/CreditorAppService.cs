@@ -306,11 +306,10 @@ public class CreditorAppService : AppServiceBase, ICreditorAppService
             }
             else
             {
-                // A creditor that already has a number moves the counter to that number, so later
-                // zero entries continue from it. With a stored 10 and input numbers 0, 50, 0, the
-                // result is 11, 50, 51. The counter follows input order and does not check whether
-                // a given number is lower or already used.
-                lastId = item.CreditorId;
+                // A creditor that already has a higher number moves the counter to that number, so
+                // later zero entries continue from it. With a stored 10 and input numbers 0, 50, 0,
+                // the result is 11, 50, 51; a lower given number leaves the counter where it is.
+                lastId = Math.Max(lastId, item.CreditorId);
             }
         });
     }

@@ -69,22 +69,23 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             sem.Wait();
             try
             {
-                // Duplicate and existence checks run inside the lock so that a concurrent create
-                // cannot insert the same id or EndToEndId between the check and the write.
-                Validate(authInfos, creditorBookings, creditors, paymentDetails);
-
-                FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
-
                 // The last id has to be read inside the lock. Reading it before Wait would allow a
                 // stale value after another request has committed.
                 var lastIdSetting = SesamDalService.ReadLastIdCreditorBookingSetting(authInfos.FullName);
 
                 GenerateIds(lastIdSetting, creditorBookings);
 
-                // The lookup is deferred, so paymentDetails is indexed only when
+                // Duplicate and existence checks run inside the lock, after numbering, so that the
+                // generated ids are checked as well and a concurrent create cannot insert the same
+                // id or EndToEndId between the check and the write.
+                Validate(authInfos, creditorBookings, creditors, paymentDetails);
+
+                FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
+
+                // The lookup is deferred, so paymentDetails is read only when
                 // OffenerPostenKrediCreate enumerates the sequence, which happens after
-                // GenerateIds. A detail id with no match yields null.
-                var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails[item.CreditorId].FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
+                // GenerateIds. A creditor without bank details or a detail id with no match yields null.
+                var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
 
                 // The last-id setting is passed along with the bookings, which are already mutated
                 // with their generated ids, EndToEndIds and default flags. The returned collection
@@ -128,13 +129,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
             var kontos = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
 
-            // No default filling and no id generation take place on update, and no tenant lock is
-            // taken.
+            // No id generation takes place on update, and no tenant lock is taken.
             Validate(authInfos, creditorBookings, creditors, paymentDetails, true);
+
+            FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
 
             // ToList is needed because the loop below mutates these objects, and a deferred Select
             // would hand fresh copies to the update call.
-            var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails[item.CreditorId].FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
+            var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
 
             // The stored RecordId, Revision and RevisionInfoID are copied onto the outgoing
             // objects so the update carries the current row version. Items that are not found keep
@@ -195,9 +197,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 tenantId,
                 financialYearId);
 
-            // voucherDateFrom and voucherDateTo are nullable but are dereferenced with .Value, so
-            // a missing date throws InvalidOperationException.
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(authInfos.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom.Value, voucherDateTo.Value, limit, offset);
+            // A missing voucher date leaves that end of the range open.
+            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(authInfos.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
 
             var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
             var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
@@ -286,12 +287,15 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 // if the UseDefault flag is set, take default detail
                 if (creditorBooking.CreditorPaymentDetailId.UseDefault)
                 {
-                    // First throws InvalidOperationException when the creditor has no default bank
-                    // detail, and KeyNotFoundException when it has no bank details at all.
-                    creditorBooking.CreditorPaymentDetailId.Id = paymentDetails[creditorBooking.CreditorId].First(bv => bv.IstStandardBankverbindung).BankverbindungID;
+                    // A creditor without bank details, or without a default one, has no default detail.
+                    creditorBooking.CreditorPaymentDetailId.Id = paymentDetails.TryGetValue(creditorBooking.CreditorId, out var bankDetails)
+                        ? bankDetails.FirstOrDefault(bv => bv.IstStandardBankverbindung)?.BankverbindungID : null;
                 }
-                // otherwise, check if the default detail id is given and set flag appropriately
-                else if (creditorBooking.CreditorPaymentDetailId.Id == paymentDetails[creditorBooking.CreditorId].First(bv => bv.IstStandardBankverbindung).BankverbindungID)
+                // otherwise, check if the default detail id is given and set flag appropriately;
+                // a creditor without bank details or without a default one has no default to match
+                else if (paymentDetails.TryGetValue(creditorBooking.CreditorId, out var creditorPaymentDetails)
+                    && creditorPaymentDetails.FirstOrDefault(bv => bv.IstStandardBankverbindung) is { } defaultPaymentDetail
+                    && creditorBooking.CreditorPaymentDetailId.Id == defaultPaymentDetail.BankverbindungID)
                 {
                     creditorBooking.CreditorPaymentDetailId.UseDefault = true;
                 }
@@ -321,10 +325,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 // if the UseDefault flag is set, take default detail from general
                 foreach (var transaction in creditorBooking.LedgerBooking.LedgerTransactions)
                 {
+                    // kontos only holds accounts that were found
+                    if (!kontos.ContainsKey(transaction.AccountId))
+                    {
+                        throw new ValidationException($"Missing one or more accounts");
+                    }
+
                     if (transaction.TaxRateId.UseDefault)
                     {
-                        // kontos only holds accounts that were found, so an unknown AccountId
-                        // throws KeyNotFoundException here.
                         transaction.TaxRateId.Id = kontos[transaction.AccountId].StandardSteuersatzID;
                     }
                     // otherwise, check if the default tax id is given and set flag appropriately
@@ -391,9 +399,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // check if payment details for each creditor do exist
             foreach (var creditorBooking in creditorBookings.Where(item => !item.CreditorPaymentDetailId.UseDefault && !string.IsNullOrEmpty(item.CreditorPaymentDetailId.Id)))
             {
-                // Indexing paymentDetails throws KeyNotFoundException when the creditor has no
-                // bank details at all, not a ValidationException.
-                if (!paymentDetails[creditorBooking.CreditorId].Any(paymentDetail => paymentDetail.BankverbindungID == creditorBooking.CreditorPaymentDetailId.Id))
+                // A creditor without bank details has none to match.
+                if (!paymentDetails.TryGetValue(creditorBooking.CreditorId, out var creditorPaymentDetails) || !creditorPaymentDetails.Any(paymentDetail => paymentDetail.BankverbindungID == creditorBooking.CreditorPaymentDetailId.Id))
                 {
                     throw new ValidationException($"Missing one or more payment details");
                 }

@@ -376,7 +376,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             // Auflösung der IDs
             // Wenn keine ID angegeben wird, dann die letzte ID + 1 verwenden
-            // Wird eine ID angegeben, dann diese nehmen und letzte id dann hier auf diese stellen
+            // Wird eine ID angegeben, dann diese nehmen und letzte id auf diese stellen, wenn sie grösser ist
             debtors.ToList().ForEach(item =>
             {
                 if (item.DebtorId == 0)
@@ -385,7 +385,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 }
                 else
                 {
-                    lastId = item.DebtorId;
+                    lastId = Math.Max(lastId, item.DebtorId);
                 }
             });
         }

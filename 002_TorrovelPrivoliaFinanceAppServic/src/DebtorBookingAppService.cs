@@ -70,19 +70,19 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             tenantLock.Wait();
             try
             {
-                // Runs inside the lock so the "already exists" checks see the bookings committed
-                // by any request that held the lock before.
-                Validate(mandantePath, debtorBookings);
-
-                FillDefaultValues(debtorBookings, personenKontoByID, kontoByID);
-
                 // The last-id setting is passed on to the create call as well, which lets the
                 // stored counter move forward with the new bookings.
                 Einstellung lastIdSetting = SesamDalService.ReadLastIdDebtorBookingSetting(mandantePath.FullName);
 
                 // Ids must be generated before mapping, because the mapper takes the booking id as
-                // the open item id.
+                // the open item id, and before the checks, so that generated ids are checked too.
                 GenerateIds(lastIdSetting, debtorBookings);
+
+                // Runs inside the lock so the "already exists" checks see the bookings committed
+                // by any request that held the lock before.
+                Validate(mandantePath, debtorBookings);
+
+                FillDefaultValues(debtorBookings, personenKontoByID, kontoByID);
 
                 var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
                 var offenerPostens = debtorBookings.Select(item => DebtorBookingMapper.ToOffenerPosten(item, defaultCurrency));
@@ -118,6 +118,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Update skips the existence checks and does not take the tenant lock, because no ids
             // are generated here.
             Validate(mandantePath, debtorBookings, isUpdate: true);
+
+            FillDefaultValues(debtorBookings, personenKontoByID, kontoByID);
 
             var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
             var offenerPostens = debtorBookings.Select(item => DebtorBookingMapper.ToOffenerPosten(item, defaultCurrency)).ToList();
@@ -173,9 +175,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         {
             var mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorBookingReading, tenantId, financialYearId);
 
-            // Both voucher dates must be supplied; Nullable.Value throws InvalidOperationException
-            // when either is null.
-            var offenerPostens = SesamDalService.OffenerPostenDebiFindByIdAndDate(mandantePath.FullName, debtorIdFrom, debtorIdTo, voucherDateFrom.Value, voucherDateTo.Value,
+            // A missing voucher date leaves that end of the range open.
+            var offenerPostens = SesamDalService.OffenerPostenDebiFindByIdAndDate(mandantePath.FullName, debtorIdFrom, debtorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue,
                 limit, offset);
 
             List<int> pkIds = offenerPostens.Select(item => item.PkID).Distinct().ToList();
@@ -268,10 +269,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                     debtorBooking.OwnPaymentId.UseDefault = true;
                 }
 
-                // The account lookup throws KeyNotFoundException for an account id that is not in
-                // the dictionary loaded in Create.
+                // kontos only holds the accounts that were found.
                 foreach (LedgerTransaction LedgerTransaction in debtorBooking.LedgerBooking.LedgerTransactions)
                 {
+                    if (!kontos.ContainsKey(LedgerTransaction.AccountId))
+                    {
+                        throw new ValidationException("Missing one or more accounts");
+                    }
+
                     if (LedgerTransaction.TaxRateId.UseDefault)
                     {
                         LedgerTransaction.TaxRateId.Id = kontos[LedgerTransaction.AccountId].StandardSteuersatzID;
@@ -295,8 +300,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException("Missing one or more debtors");
             }
 
-            // Ids that are still empty or "0" have not been numbered yet, because Validate runs
-            // before GenerateIds.
+            // On create, the ids have been numbered by GenerateIds before Validate runs.
             List<string> opids = debtorBookings.Select(item => item.DebtorBookingId).ToList();
             if (!isUpdate)
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Torrovel.Privolia.Shared.Exceptions;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Lohn;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -45,14 +46,16 @@ namespace Torrovel.Privolia.Payroll.AppService
 
         protected DirectoryInfo GetSalaryDataPath(string tenantId, string financialYearId)
         {
-            var configuration = this.GetFinancialYearConfigurationData(tenantId, financialYearId);
+            var configuration = this.GetFinancialYearConfigurationData(tenantId, financialYearId)
+                ?? throw new MandanteNotFoundAppServiceException($"The financial year '{financialYearId}' of tenant '{tenantId}' is not configured.");
 
             return new DirectoryInfo(configuration.SalaryDataFilesystemLocation);
         }
 
         protected string GetSpiSecurityconfigLocation(string tenantId)
         {
-            var configuration = this.GetFinancialYearConfigurationData(tenantId).FirstOrDefault();
+            var configuration = this.GetFinancialYearConfigurationData(tenantId).FirstOrDefault()
+                ?? throw new MandanteNotFoundAppServiceException($"The tenant '{tenantId}' is not configured.");
 
             return configuration.SpiSecurityconfigLocation;
         }

@@ -4,15 +4,16 @@ using Cytarel.Core.WebApi.Dtos.Common.V1_0;
 using Cytarel.Core.WebApi.Dtos.Common.V1_0.Enum;
 using Sesam.Business.Domain;
 using Torrovel.Privolia.Common.WebApi.Api.V1_0.Dto;
+using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 
 namespace Torrovel.Privolia.Tests;
 
 /// <summary>The Common jobs through the running program, on the test tenant's mandate.</summary>
 public class CommonJobsTests
 {
-    private static TestApi WithCompany()
+    private static TestApi WithCompany(bool moreTenantsAndYears = false)
     {
-        var api = new TestApi();
+        var api = new TestApi(moreTenantsAndYears: moreTenantsAndYears);
         foreach (var (key, value) in new[] { (EinstellungKey.MandantName, "Muster AG"), (EinstellungKey.MandantStrasse, "Bahnhofstrasse 1"),
                      (EinstellungKey.MandantPLZOrt, "8000 Zuerich"), (EinstellungKey.MandantEmailAdresse, "info@muster.ch"),
                      (EinstellungKey.GeschaeftsjahrVonDatum, "2026-01-01"), (EinstellungKey.GeschaeftsjahrBisDatum, "2026-12-31") })
@@ -23,25 +24,37 @@ public class CommonJobsTests
     [Fact]
     public async Task Tenants_are_listed_with_and_without_year_checking_and_read_by_id()
     {
-        using var api = WithCompany();
+        using var api = WithCompany(moreTenantsAndYears: true);
         var all = await api.Get<List<Tenant>>("/Api/v1/Tenants?tenantId=01&financialYearId=2026");
         var listed = await api.Get<List<Tenant>>("/Api/v1/Tenants/List");
         var tenant = await api.Get<Tenant>("/Api/v1/Tenants/01?financialYearId=2026");
-        Assert.Equal("Muster AG", Assert.Single(all).Name);
-        Assert.Equal("01", Assert.Single(listed).TenantId);
+        // The list checked for tenant 01 holds it once, not once a year, and no other tenant.
+        Assert.Equal(("01", "Muster AG"), (Assert.Single(all).TenantId, all[0].Name));
+        Assert.Equal(new[] { "01", "02" }, listed.Select(t => t.TenantId));
         Assert.Equal(("Bahnhofstrasse 1", "8000 Zuerich", "info@muster.ch"), (tenant.Address, tenant.PostalCodeAndCity, tenant.EMail));
     }
 
     [Fact]
     public async Task Financial_years_are_listed_with_and_without_year_checking_and_read_by_id()
     {
-        using var api = WithCompany();
+        using var api = WithCompany(moreTenantsAndYears: true);
         var all = await api.Get<List<FinancialYear>>("/Api/v1/Tenants/01/FinancialYears?financialYearId=2026");
         var listed = await api.Get<List<FinancialYear>>("/Api/v1/Tenants/01/FinancialYears/List");
         var year = await api.Get<FinancialYear>("/Api/v1/Tenants/01/FinancialYears/2026");
-        Assert.Equal("2026", Assert.Single(all).FinancialYearId);
-        Assert.Single(listed);
+        // Tenant 02's year is not among tenant 01's.
+        Assert.Equal(new[] { "2025", "2026" }, all.Select(y => y.FinancialYearId).Order());
+        Assert.Equal(2, listed.Count);
         Assert.Equal((new DateTime(2026, 1, 1), new DateTime(2026, 12, 31), "CHF"), (year.FinancialYearFromDate, year.FinancialYearToDate, year.CurrencyId));
+    }
+
+    [Fact]
+    public void The_tenant_configuration_is_written_into_the_given_folder()
+    {
+        using var api = new TestApi();
+        var factory = new TenantConfigurationFactory();
+        var folder = Directory.CreateDirectory(Path.Combine(api.Mandate.Path, "copy")).FullName;
+        Assert.True(factory.WriteConfigurationFile(factory.ReadConfigurationFile(api.Mandate.Path, "TenantConfiguration.xml"), folder, "Copy.xml"));
+        Assert.Equal("01", factory.ReadConfigurationFile(folder, "Copy.xml").FinancialYearConfigurations.Single().TenantID);
     }
 
     [Fact]

@@ -118,13 +118,33 @@ public class FinanceBookingJobsTests
         Assert.Equal(2, byList.Count);
 
         booking.LedgerBooking = Gross(Booking(101, ("1100", true, 53.85m, null), ("3000", false, 50m, "V77")));
+        booking.PaymentTermId = new() { UseDefault = true };
         var updated = await Send(api, HttpMethod.Put, "DebtorBookings", new[] { booking });
         Assert.Equal(HttpStatusCode.OK, updated.StatusCode);
-        Assert.Equal(53.85m, (await api.Get<List<DebtorBooking>>("DebtorBookings/GetByOpId?opId=R-8")).Single().LedgerBooking!.TotalAmountKeyCurrencyGross);
+        var read = (await api.Get<List<DebtorBooking>>("DebtorBookings/GetByOpId?opId=R-8")).Single();
+        Assert.Equal((53.85m, "Z30"), (read.LedgerBooking!.TotalAmountKeyCurrencyGross, read.PaymentTermId.Id));
 
         var deleted = await Send(api, HttpMethod.Delete, "DebtorBookings", new[] { booking });
         Assert.Equal(HttpStatusCode.OK, deleted.StatusCode);
         Assert.Empty(await api.Get<List<DebtorBooking>>("DebtorBookings/GetByOpId?opId=R-8"));
+    }
+
+    [Fact]
+    public async Task A_creditor_booking_names_a_payment_detail_that_is_not_the_default_and_is_updated_once_the_creditor_has_none()
+    {
+        using var api = WithPartners();
+        api.Mandate.Sql("UPDATE Bankverbindung_K SET IstStandardBankverbindung = @p0 WHERE PkID = @p1", 0, 1);
+        api.Mandate.Sql("INSERT INTO Bankverbindung_K (PkID, BankverbindungID) VALUES (@p0, @p1)", 1, "BV1");
+        var invoice = CreditorInvoice("", 100m);
+        invoice.CreditorPaymentDetailId = new() { Id = "BV1" };
+        var created = await Send(api, HttpMethod.Post, "CreditorBookings", new[] { invoice });
+        Assert.Equal(HttpStatusCode.Created, created.StatusCode);
+
+        api.Mandate.Sql("DELETE FROM Bankverbindung_K WHERE PkID = @p0", 1);
+        var booking = (await created.Content.ReadFromJsonAsync<List<CreditorBooking>>())!.Single();
+        (booking.CreditorPaymentDetailId, booking.VoucherText) = (new() { UseDefault = true }, "Corrected");
+        Assert.Equal(HttpStatusCode.OK, (await Send(api, HttpMethod.Put, "CreditorBookings", new[] { booking })).StatusCode);
+        Assert.Equal("Corrected", (await api.Get<List<CreditorBooking>>("CreditorBookings/GetByOpId?opId=1")).Single().VoucherText);
     }
 
     [Theory]
@@ -135,6 +155,9 @@ public class FinanceBookingJobsTests
     [InlineData("CreditorBookings", "stored id", "Creditor bookings already exist for given CreditorBookingId OP1")]
     [InlineData("CreditorBookings", "stored end-to-end id", "Creditor bookings already exist for given creditor booking EndToEndId E2E-1")]
     [InlineData("CreditorBookings", "unknown payment detail", "Missing one or more payment details")]
+    [InlineData("CreditorBookings", "no payment term", "'Payment Term Id' must not be empty.")]
+    [InlineData("CreditorBookings", "id after OP0", "Creditor bookings already exist for given CreditorBookingId OP1")]
+    [InlineData("DebtorBookings", "id after OP0", "Creditor bookings already exist for given DebtorBookingId OP1")]
     [InlineData("DebtorBookings", "creditor's id", "Creditor bookings already exist for given DebtorBookingId OP1")]
     [InlineData("DebtorBookings", "unknown payment term", "Missing one or more payment terms")]
     [InlineData("DebtorBookings", "unknown own payment", "Missing one or more own payment IDs")]
@@ -152,6 +175,7 @@ public class FinanceBookingJobsTests
             case "stored id": creditor.CreditorBookingId = "OP1"; break;
             case "stored end-to-end id": creditor.EndToEndId = "E2E-1"; break;
             case "unknown payment detail": creditor.CreditorPaymentDetailId = new() { Id = "BV9" }; break;
+            case "no payment term": creditor.PaymentTermId = null!; break;
             case "creditor's id": debtor.DebtorBookingId = "OP1"; break;
             case "unknown payment term": debtor.PaymentTermId.Id = "Z99"; break;
             case "unknown own payment": debtor.OwnPaymentId.Id = "B9"; break;
@@ -162,6 +186,8 @@ public class FinanceBookingJobsTests
             "none" => Array.Empty<LedgerBooking>(),
             "no lines" => new[] { Booking(0) },
             "unbalanced" => new[] { Booking(0, ("4000", true, 10m, ""), ("1020", false, 9m, "")) },
+            // The id generated after OP0 is OP1, the stored creditor booking's.
+            "id after OP0" => path == "CreditorBookings" ? new object[] { CreditorInvoice("OP0", 10m), creditor } : new object[] { DebtorInvoice("OP0", 10m), debtor },
             _ => path == "CreditorBookings" ? new[] { creditor } : new[] { debtor },
         };
         var response = await Send(api, HttpMethod.Post, path, body);

@@ -110,11 +110,11 @@ public class FinanceMasterJobsTests
     {
         using var api = Seeded();
         api.Mandate.Setting(EinstellungSection.PersonenkontoKreditor, EinstellungKey.Zaehler, "10");
-        var response = await Send(api, "POST", "Creditors", new[] { NewCreditor("Alpha"), NewCreditor("Beta", 50, "2001", "A2"), NewCreditor("Gamma") });
+        var response = await Send(api, "POST", "Creditors", new[] { NewCreditor("Alpha"), NewCreditor("Beta", 50, "2001", "A2"), NewCreditor("Delta", 5), NewCreditor("Gamma") });
         var created = await response.Content.ReadFromJsonAsync<List<Creditor>>();
         Assert.Equal(HttpStatusCode.Created, response.StatusCode);
-        // A given id moves the counter: 11, then 50, then 51.
-        Assert.Equal(new[] { (11, "CHF", "Alpha AG"), (50, "EUR", "Beta AG"), (51, "CHF", "Alpha AG") }, created!.Select(c => (c.CreditorId, c.CurrencyId, c.Address!.Name)));
+        // A given higher id moves the counter, a lower one does not: 11, then 50, 5, then 51.
+        Assert.Equal(new[] { (11, "CHF", "Alpha AG"), (50, "EUR", "Beta AG"), (5, "CHF", "Alpha AG"), (51, "CHF", "Alpha AG") }, created!.Select(c => (c.CreditorId, c.CurrencyId, c.Address!.Name)));
         Assert.Equal("51", api.Mandate.Dal.ReadLastIdCreditorSetting(api.Mandate.Path).Wert);
         Assert.Equal("Eva Muster", api.Mandate.Dal.PersonenkontoKrediFindByID(api.Mandate.Path, 11, false).Kontaktperson);
         Assert.All(new[] { 11, 50, 51 }, id => Assert.True(Assert.Single(api.Mandate.Dal.BankverbindungKrediFindByCreditorID(api.Mandate.Path, id)).IstStandardBankverbindung));
@@ -143,7 +143,7 @@ public class FinanceMasterJobsTests
         var updated = await Send(api, "PUT", "CreditorPaymentDetails", new[] { Detail("POST", "100") });
         var all = await api.Get<List<CreditorPaymentDetail>>("CreditorPaymentDetails/Creditors/1");
         var post = await api.Get<CreditorPaymentDetail>("CreditorPaymentDetails/Creditors/1/POST");
-        Assert.Equal((HttpStatusCode.Created, HttpStatusCode.Created), (created.StatusCode, updated.StatusCode));
+        Assert.Equal((HttpStatusCode.Created, HttpStatusCode.OK), (created.StatusCode, updated.StatusCode));
         // The IBAN wins over the payment type; the new default takes the flag from the creditor's standard connection.
         Assert.Equal(new[] { ("HAUPT", CreditorPaymentDetailType.PostButton, true, ""), ("POST", CreditorPaymentDetailType.Giro, false, "30-1234-5") },
             all.OrderBy(d => d.ExternalDescription).Select(d => (d.ExternalDescription, d.PaymentType, d.IsDefault, d.AccountNumber)));

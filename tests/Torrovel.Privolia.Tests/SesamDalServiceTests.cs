@@ -83,6 +83,20 @@ public class SesamDalServiceTests
         Assert.Equal("R1;100;1100", LastUsed());
         Create("D3", 0);
         Assert.Equal(("R1;101;1100", "D3"), (LastUsed(), m.Dal.ReadLastIdDebtorBookingSetting(m.Path).Wert));
+        // An open item without a voucher uses no number.
+        m.Dal.OffenerPostenDebiCreate(m.Path, new[] { new OffenerPostenDebi { OpID = "D4", PkID = 1 } }, new[] { new DebtorBooking { DebtorBookingId = "D4", DebtorId = 1 } }, m.Dal.ReadLastIdDebtorBookingSetting(m.Path));
+        Assert.Equal(("R1;101;1100", "D4"), (LastUsed(), m.Dal.ReadLastIdDebtorBookingSetting(m.Path).Wert));
+    }
+
+    [Fact]
+    public void A_ledger_line_takes_its_accounts_standard_tax_rate_and_a_line_without_tax_rate_books_none()
+    {
+        using var m = new TestMandate();
+        var booking = Booking(0, ("4000", true, 100m, "V77"), ("1020", false, 107.70m, null));
+        (booking.LedgerTransactions[0].TaxRateId, booking.LedgerTransactions[1].TaxRateId) = (new() { UseDefault = true }, null!);
+        m.Dal.BelegCreate(m.Path, new[] { booking });
+        var postings = m.Dal.BelegFindByBelegNummer(m.Path, 100).BuchungListeSortiert;
+        Assert.Equal(new[] { ("4000", "V77", 7.70m), ("1020", "", 0m) }, postings.Select(b => (b.KontoID, b.SteuersatzID ?? "", b.SteuerBetragLeitwaehrung)));
     }
 
     private static OffenerPostenKredi Op(string opId, string reference, DateTime voucherDate) =>

@@ -12,7 +12,8 @@ namespace Torrovel.Privolia.Tests;
 /// <summary>
 /// The program run in-process for tenant "01", financial year "2026": a tenant configuration in a temporary folder whose
 /// finance data is a <see cref="TestMandate"/>, with the sample security files (Anna holds every right, Ben lacks the
-/// currency rights). The licence switch is turned off once the program has started, unless a test asks for it.
+/// currency rights). The licence switch is turned off once the program has started, unless a test asks for it. On
+/// request tenant "01" also has the year "2025" and a tenant "02" has the year "2026", all on the same mandate.
 /// </summary>
 internal sealed class TestApi : IDisposable
 {
@@ -24,19 +25,22 @@ internal sealed class TestApi : IDisposable
 
     public string SalaryPath { get; }
 
-    public TestApi(string allowedUsers = "<User>Anna</User><User>Ben</User>", string defaultPolicy = "Deny", bool licenceChecking = false, bool payrollEnabled = true)
+    public TestApi(string allowedUsers = "<User>Anna</User><User>Ben</User>", string defaultPolicy = "Deny", bool licenceChecking = false, bool payrollEnabled = true, bool moreTenantsAndYears = false)
     {
         SalaryPath = Directory.CreateDirectory(Path.Combine(Mandate.Path, "salary")).FullName;
         var configFile = Path.Combine(Mandate.Path, "TenantConfiguration.xml");
-        File.WriteAllText(configFile, $"""
-            <TenantConfiguration><Tenants><Tenant tenantID="01">
-              <FinancialYears><FinancialYear financialYearID="2026">
-                <FinanceDataFilesystemLocation>{Mandate.Path}</FinanceDataFilesystemLocation>
-                <SalaryDataFilesystemLocation>{SalaryPath}</SalaryDataFilesystemLocation>
-              </FinancialYear></FinancialYears>
+        string Year(string id) => $"""
+            <FinancialYear financialYearID="{id}"><FinanceDataFilesystemLocation>{Mandate.Path}</FinanceDataFilesystemLocation>
+              <SalaryDataFilesystemLocation>{SalaryPath}</SalaryDataFilesystemLocation></FinancialYear>
+            """;
+        string Tenant(string id, string years) => $"""
+            <Tenant tenantID="{id}"><FinancialYears>{years}</FinancialYears>
               <SpiSecurityconfigLocation>{Path.Combine(AppContext.BaseDirectory, "security")}</SpiSecurityconfigLocation>
               <AllowedUsers>{allowedUsers}</AllowedUsers><DefaultPolicy>{defaultPolicy}</DefaultPolicy>
-            </Tenant></Tenants><Logging><LogLevel>INFO</LogLevel><LogfilesLocation /></Logging></TenantConfiguration>
+            </Tenant>
+            """;
+        File.WriteAllText(configFile, $"""
+            <TenantConfiguration><Tenants>{(moreTenantsAndYears ? Tenant("01", Year("2026") + Year("2025")) + Tenant("02", Year("2026")) : Tenant("01", Year("2026")))}</Tenants><Logging><LogLevel>INFO</LogLevel><LogfilesLocation /></Logging></TenantConfiguration>
             """);
         factory = new WebApplicationFactory<Program>().WithWebHostBuilder(builder => builder
             .UseSetting("WebApiOptions:IsPayrollEnabled", payrollEnabled.ToString())

@@ -30,7 +30,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper
                 Address1 = bank.BankZeile2,
                 Address2 = bank.BankZeile3,
                 PostalCode = bank.BankZeile4.Split()[0],
-                City = bank.BankZeile4.Substring(bank.BankZeile4.IndexOf(" ") + 1),
+                City = bank.BankZeile4.Contains(' ') ? bank.BankZeile4.Substring(bank.BankZeile4.IndexOf(" ") + 1) : string.Empty,
             };
 
         /// <summary>

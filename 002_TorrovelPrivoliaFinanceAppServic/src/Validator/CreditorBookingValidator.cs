@@ -14,7 +14,8 @@ public class CreditorBookingValidator : AbstractValidator<CreditorBooking>
         RuleFor(x => x.ExpiryDate).NotNull();
         RuleFor(x => x.EntryMode).NotNull();
         RuleFor(x => x.PaymentTermId).NotNull();
-        RuleFor(x => x.PaymentTermId.Id).Length(1, 5).When(item => item.PaymentTermId?.UseDefault != true);
+        // The null guard keeps the Id access from running on a missing term.
+        RuleFor(x => x.PaymentTermId.Id).Length(1, 5).When(item => item.PaymentTermId != null && item.PaymentTermId.UseDefault != true);
         RuleFor(x => x.ISRNumber).Length(1, 27).When(item => !string.IsNullOrEmpty(item.ISRNumber));
         RuleFor(x => x.EndToEndId).Length(1, 36).When(item => !string.IsNullOrEmpty(item.EndToEndId));
         // FluentValidation's Length passes on null, so a null VoucherText is accepted, but an

@@ -59,9 +59,8 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
         // The read methods take no such argument.
         IEnumerable<CreditorBooking> createdCreditorBookings = CreditorBookingAppService.Create(User.GetSageCloudIdentityId(),
             tenantId, financialYearId, creditorBookings, SesamDalService.CyraliaSprachCodeDummy);
-        // The location text interpolates the returned collection itself, so it holds whatever that
-        // collection's ToString yields, not a booking id.
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorBookings/{createdCreditorBookings}",
+        // The location reads the created bookings by their ids.
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorBookings/GetByOpIdList?opIdList={string.Join(",", createdCreditorBookings.Select(item => item.CreditorBookingId))}",
             createdCreditorBookings);
     }
 
@@ -127,8 +126,12 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     public IActionResult GetByOpIdList(string tenantId, string financialYearId, [FromQuery] string opIdList)
     {
         // opId values may be separated by comma, semicolon or space. For example "A1,B2;C3 D4"
-        // yields four ids. Empty entries are kept, so "A1, B2" yields "A1", "", "B2". If the query
-        // omits opIdList it is null, and Split throws.
+        // yields four ids. Empty entries are kept, so "A1, B2" yields "A1", "", "B2". A query
+        // without opIdList is answered with 400.
+        if (opIdList == null)
+        {
+            return BadRequest();
+        }
         return Ok((CreditorBookingAppService as CreditorBookingAppService)
             .GetByOpIdList(User.GetSageCloudIdentityId(), tenantId, financialYearId, opIdList.Split(new char[] { ',', ';', ' ' })));
     }

@@ -88,9 +88,9 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     /// </summary>
     public override IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
-        // The location text embeds the collection's ToString, not an id.
+        // The location reads the payment details of the creditors they were created for.
         IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Create(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/{createdCreditorPaymentDetailAppServices}", createdCreditorPaymentDetailAppServices);
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/Creditors/{string.Join(",", createdCreditorPaymentDetailAppServices.Select(item => item.CreditorId).Distinct())}", createdCreditorPaymentDetailAppServices);
     }
 
     /// <summary>
@@ -98,9 +98,8 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     /// </summary>
     public override IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
-        // Update answers 201 Created, like Create, not 200.
         IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/{createdCreditorPaymentDetailAppServices}", createdCreditorPaymentDetailAppServices);
+        return Ok(createdCreditorPaymentDetailAppServices);
     }
     #endregion
 }

@@ -90,8 +90,8 @@ public class CreditorsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.
         // The identity is read once and reused for the service call.
         string sageCloudIdentityId = User.GetSageCloudIdentityId();
         IEnumerable<Creditor> createdCreditors = CreditorAppService.Create(sageCloudIdentityId, tenantId, financialYearId, creditors);
-        // The location text embeds the collection's ToString, not creditor ids.
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/Creditors/{createdCreditors}", createdCreditors);
+        // The location names the created creditor ids.
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/Creditors/{string.Join(",", createdCreditors.Select(item => item.CreditorId))}", createdCreditors);
     }
 
     /// <summary>

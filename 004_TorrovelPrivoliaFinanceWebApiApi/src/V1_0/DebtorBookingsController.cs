@@ -57,8 +57,8 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
         // Every booking write passes SesamDalService.CyraliaSprachCodeDummy as the final argument.
         IEnumerable<DebtorBooking> createdDebtorBookings = DebtorBookingAppService.Create(User.GetSageCloudIdentityId(),
             tenantId, financialYearId, debtorBookings, SesamDalService.CyraliaSprachCodeDummy);
-        // The location text embeds the collection's ToString, not a booking id.
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/DebtorBookings/{createdDebtorBookings}",
+        // The location reads the created bookings by their ids.
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/DebtorBookings/GetByOpIdList?opIdList={string.Join(",", createdDebtorBookings.Select(item => item.DebtorBookingId))}",
             createdDebtorBookings);
     }
 
@@ -124,7 +124,11 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     public IActionResult GetByOpIdList(string tenantId, string financialYearId, [FromQuery] string opIdList)
     {
         // Separators are comma, semicolon and space, and empty entries are kept, so "X,,Y" yields
-        // "X", "", "Y". If opIdList is missing from the query it is null, and Split throws.
+        // "X", "", "Y". A query without opIdList is answered with 400.
+        if (opIdList == null)
+        {
+            return BadRequest();
+        }
         return Ok((DebtorBookingAppService as DebtorBookingAppService)
             .GetByOpIdList(User.GetSageCloudIdentityId(), tenantId, financialYearId, opIdList.Split(new char[] { ',', ';', ' ' })));
     }

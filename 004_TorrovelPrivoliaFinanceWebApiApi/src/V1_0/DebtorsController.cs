@@ -116,7 +116,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             // All debtors in the body go to the app service in one call. The response is 201
             // Created, with the app service result as its body.
             var createdDebtors = this.DebtorAppService.Create(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, debtors);
-            return this.Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/Debtors/{createdDebtors}", createdDebtors);
+            return this.Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/Debtors/{string.Join(",", createdDebtors.Select(item => item.DebtorId))}", createdDebtors);
         }
 
         /// <summary>

@@ -58,9 +58,8 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess
             // map Tenants, to our corresponding model from the lib
             var config = TenantMapper.ToTenantConfigurationMapper(tenants, logSettings);
 
-            // The full path and the bare file name are both passed, e.g. "C:\cfg\a.xml" and
-            // "a.xml".
-            return new TenantConfigurationFactory().WriteConfigurationFile(config, tenantConfigurationFilePath, Path.GetFileName(tenantConfigurationFilePath));
+            // The folder and the bare file name are passed, e.g. "C:\cfg" and "a.xml".
+            return new TenantConfigurationFactory().WriteConfigurationFile(config, Path.GetDirectoryName(tenantConfigurationFilePath), Path.GetFileName(tenantConfigurationFilePath));
         }
     }
 }

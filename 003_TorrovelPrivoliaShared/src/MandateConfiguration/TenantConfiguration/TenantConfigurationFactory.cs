@@ -173,10 +173,9 @@ namespace Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration
 
             try
             {
-                // GetDirectoryName takes the parent of configurationFilePath, so a directory given
-                // without a trailing separator loses its last segment: "C:\cfg\tenants" with
-                // "t.xml" gives "C:\cfg\t.xml".
-                string targetPath = Path.Combine(Path.GetDirectoryName(configurationFilePath), configurationFileName);
+                // The file is written into the given directory: "C:\cfg\tenants" with "t.xml" gives
+                // "C:\cfg\tenants\t.xml".
+                string targetPath = Path.Combine(configurationFilePath, configurationFileName);
                 TenantConfiguration.Serialize(tenantConfiguration, targetPath);
                 return true;
             }

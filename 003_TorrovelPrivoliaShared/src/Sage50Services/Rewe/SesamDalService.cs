@@ -644,7 +644,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var taxIds = ledgerBookings.SelectMany(item => item.LedgerTransactions).Select(item => item?.TaxRateId?.Id).Where(item => !string.IsNullOrEmpty(item)).ToList().Distinct().ToList();
    // Accounts are loaded only for transactions that ask for the default tax rate, because only
    // those read the account's standard rate.
-   var accountIds = ledgerBookings.SelectMany(item => item.LedgerTransactions).Where(item => item?.TaxRateId.UseDefault == true).Select(item => item.AccountId).ToList().Distinct().ToList();
+   var accountIds = ledgerBookings.SelectMany(item => item.LedgerTransactions).Where(item => item?.TaxRateId?.UseDefault == true).Select(item => item.AccountId).ToList().Distinct().ToList();
 
    var taxes = this.SteuersatzFindBySteuersatzID(mandantePath, taxIds);
    // Fewer rates found than ids requested means at least one id is unknown, and the batch fails
@@ -660,7 +660,14 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    // meeting duplicate keys.
    var taxesById = taxes.ToDictionary(item => item.SteuersatzID, item => item);
    var accountsById = accounts.ToDictionary(item => item.KontoID, item => item);
+   // The standard tax rates of those accounts are looked up too, as the transactions that use
+   // them are booked with them.
+   foreach (var tax in this.SteuersatzFindBySteuersatzID(mandantePath, accounts.Select(item => item.StandardSteuersatzID).Where(item => !string.IsNullOrEmpty(item) && !taxesById.ContainsKey(item)).Distinct().ToList()))
+    taxesById[tax.SteuersatzID] = tax;
 
+   // Numbers given in the batch and those assigned so far are taken, so no two vouchers of the
+   // batch get the same number.
+   var takenBelegNummern = ledgerBookings.Select(item => item.VoucherId).Where(item => item != Sesam.Business.Constants.NullBelegNummer).ToHashSet();
    foreach(var ledgerBookings_ in ledgerBookings)
    {
      // Only bookings still carrying the null voucher number get a number; bookings that arrive
@@ -675,10 +682,13 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
          throw new ValidationException("Voucher number range is not valid!");
 
        // A range whose next number is still the null value starts at the minimum voucher number.
-       // From that start the finder returns the next number not yet used.
+       // From that start the finder returns the next number not yet used, by a stored voucher or
+       // by this batch.
        var currentBelegNummer = belegNummernkreis.NaechsteBelegNummer == Sesam.Business.Constants.NullBelegNummer ? Sesam.Business.Constants.MinimumBelegNummer : belegNummernkreis.NaechsteBelegNummer;
 
        ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(currentBelegNummer);
+       while (!takenBelegNummern.Add(ledgerBookings_.VoucherId))
+         ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(ledgerBookings_.VoucherId + 1);
      }
    }
 
@@ -769,7 +779,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var taxId = transaction?.TaxRateId?.Id;
    // A transaction with no explicit tax id but UseDefault set takes the standard tax rate of its
    // account. CreateBelege loaded exactly those accounts, so the dictionary lookup finds the key.
-   if (taxId == null && transaction?.TaxRateId.UseDefault == true)
+   if (taxId == null && transaction?.TaxRateId?.UseDefault == true)
      taxId = accountsById[transaction.AccountId].StandardSteuersatzID;
 
    var sollHaben = transaction.AccountType == Cytarel.Core.WebApi.Dtos.Finance.V1_0.Enum.DebitCreditType.Credit
@@ -1103,11 +1113,11 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   /// <summary>
   /// This raises the stored last-used voucher number range entry when the debtor bookings used a
-  /// number beyond the range's last number. An empty booking list makes Max throw.
+  /// number beyond the range's last number. Bookings without a ledger booking, and an empty list, used none.
   /// </summary>
   void UpdateOpNumberersettings(DbAccess dbAccess, string mandantePath, IEnumerable<DebtorBooking> debtorBookings)
   {
-    int highestBookingVoucherId = debtorBookings.Max(o => o.LedgerBooking.VoucherId);
+    int highestBookingVoucherId = debtorBookings.Max(o => o.LedgerBooking?.VoucherId) ?? 0;
 
     // A highest voucher id of zero or below means no real number was used, so the setting stays
     // unchanged.

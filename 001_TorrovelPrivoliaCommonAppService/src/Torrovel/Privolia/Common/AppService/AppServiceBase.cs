@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Torrovel.Privolia.Shared;
+using Torrovel.Privolia.Shared.Exceptions;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -54,14 +55,16 @@ public class AppServiceBase
 
   protected DirectoryInfo? GetFinanceDataPath(string tenantId, string financialYearId)
   {
-    var tenantFycData = GetFinancialYearConfigurationData(tenantId, financialYearId);
+    var tenantFycData = GetFinancialYearConfigurationData(tenantId, financialYearId)
+        ?? throw new MandanteNotFoundAppServiceException($"The financial year '{financialYearId}' of tenant '{tenantId}' is not configured.");
     var financeDataLocation = new DirectoryInfo(tenantFycData.FinanceDataFilesystemLocation);
     return financeDataLocation;
   }
 
   protected string? GetSpiSecurityconfigLocation(string tenantId)
   {
-    var tenantFycData = GetFinancialYearConfigurationData(tenantId).FirstOrDefault();
+    var tenantFycData = GetFinancialYearConfigurationData(tenantId).FirstOrDefault()
+        ?? throw new MandanteNotFoundAppServiceException($"The tenant '{tenantId}' is not configured.");
     var spiSecurityconfigLocation = tenantFycData.SpiSecurityconfigLocation;
     return spiSecurityconfigLocation;
   }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Torrovel.Privolia.Shared.Exceptions;
 using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
 using Torrovel.Privolia.Shared.Sage50Services.Security;
@@ -60,14 +61,15 @@ namespace Torrovel.Privolia.Finance.AppService
         protected DirectoryInfo GetFinanceDataPath(string tenantId,
             string financialYearId)
         {
-            var financeDataPath = new DirectoryInfo(GetFinancialYearConfigurationData(tenantId, financialYearId).FinanceDataFilesystemLocation);
+            var financeDataPath = new DirectoryInfo((GetFinancialYearConfigurationData(tenantId, financialYearId)
+                ?? throw new MandanteNotFoundAppServiceException($"The financial year '{financialYearId}' of tenant '{tenantId}' is not configured.")).FinanceDataFilesystemLocation);
             return financeDataPath;
         }
 
         protected string GetSpiSecurityconfigLocation(string tenantId)
         {
-            var spiSecurityconfigLocation = GetFinancialYearConfigurationData(tenantId)
-                .FirstOrDefault().SpiSecurityconfigLocation;
+            var spiSecurityconfigLocation = (GetFinancialYearConfigurationData(tenantId)
+                .FirstOrDefault() ?? throw new MandanteNotFoundAppServiceException($"The tenant '{tenantId}' is not configured.")).SpiSecurityconfigLocation;
             return spiSecurityconfigLocation;
         }
 
