@@ -284,9 +284,8 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess
         {
             errormessage = string.Empty;
 
-            // Uses substring matching, so searching for "2021" also matches an ID such as
-            // "NoteBoard-2021".
-            var isDuplicated = tenantModels.Any(x => x.FinancialYears.Any(e => e.FinancialYearID.Contains(finacialYearID)));
+            // Only an exact ID counts, so searching for "2021" does not match "NoteBoard-2021".
+            var isDuplicated = tenantModels.Any(x => x.FinancialYears.Any(e => e.FinancialYearID == finacialYearID));
 
             if (isDuplicated)
             {

@@ -31,7 +31,8 @@ namespace Torrovel.Privolia.TenantConfigurationTool.Model
             TenantID = tenantModel.TenantID;
             SpiSecurityPath = tenantModel.SpiSecurityPath;
             LicensePath = tenantModel.LicensePath;
-            FinancialYears = tenantModel.FinancialYears;
+            FinancialYears = new ObservableCollection<FinancialYearModel>(tenantModel.FinancialYears.Select(f => new FinancialYearModel(f)));
+            AllowedUsers = new ObservableCollection<CheckedUser>(tenantModel.AllowedUsers.Select(u => new CheckedUser(u.IsChecked, u.Name)));
             DefaultPolicy = tenantModel.DefaultPolicy;
         }
 

@@ -15,16 +15,16 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
         /// <summary>
         /// Each row runs the same check with and without an existing ID list; the list is built but
         /// IsTenantModelValid never receives it, so only the tenant ID itself decides the outcome.
+        /// CheckTenant has no length or digit rule for tenant IDs; an empty or missing ID is the
+        /// invalid one.
         /// </summary>
         [TestMethod]
         [DataRow("01", new[] { "01" }, true)] // Change tenant ID to valid id, that hasn't been used before.
-        [DataRow(" notValidTenantIdBecauseItHasWhiteSpacesMoreThan_50letters ", new[] { "01" }, false)] // Change tenant ID to invalid id, that contains more than 50 letters like standard - but letters are white spaces, so that check will pass.
-        [DataRow("notValidTenantIdBecauseItHasWhiteSpacesMoreThan_50lettersLikeStandard", new[] { "01" }, false)] // Change tenant ID to invalid id, that contains more than 50 letters like standard.
-        [DataRow("123456", new[] { "01" }, false)] // Change tenant ID to invalid id, that contains more than 5 digits.
+        [DataRow("", new[] { "01" }, false)] // Change tenant ID to invalid id, that is empty.
+        [DataRow(null, new[] { "01" }, false)] // Change tenant ID to invalid id, that is missing.
         [DataRow("01", new string[] { }, true)] // Change tenant ID to valid id, that hasn't been used before.
-        [DataRow(" notValidTenantIdBecauseItHasWhiteSpacesMoreThan_50letters ", new string[] { }, false)] // Change tenant ID to invalid id, that contains more than 50 letters like standard - but letters are white spaces, so that check will pass.
-        [DataRow("notValidTenantIdBecauseItHasWhiteSpacesMoreThan_50lettersLikeStandard", new string[] { }, false)] // Change tenant ID to invalid id, that contains more than 50 letters like standard.
-        [DataRow("123456", new string[] { }, false)] // Change tenant ID to invalid id, that contains more than 5 digits.
+        [DataRow("", new string[] { }, false)] // Change tenant ID to invalid id, that is empty.
+        [DataRow(null, new string[] { }, false)] // Change tenant ID to invalid id, that is missing.
         public void IsTenantModelValid_TenantIdIsNotInListOfTenants_ReturnsBoolean(string tenantId, string[] tenantIds, bool expectedBoolean)
         {
             // Arrange
@@ -42,11 +42,12 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
             };
 
             // Act
-            _ = CheckTenant.IsTenantModelValid(tenantModel, out var errorMessagesTenantModel);
+            var isValid = CheckTenant.IsTenantModelValid(tenantModel, out var errorMessagesTenantModel);
 
             // Assert
+            Assert.AreEqual(expectedBoolean, isValid);
             if (!expectedBoolean) { Assert.IsTrue(errorMessagesTenantModel.Count > 0); }
-            else { Assert.IsTrue(expectedBoolean); }
+            else { Assert.AreEqual(0, errorMessagesTenantModel.Count); }
         }
     }
 }

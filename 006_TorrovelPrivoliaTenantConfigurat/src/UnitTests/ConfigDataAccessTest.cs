@@ -1,5 +1,7 @@
 using Microsoft.VisualStudio.TestTools.UnitTesting;
+using Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration;
 using Torrovel.Privolia.TenantConfigurationTool.DataAccess;
+using Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer;
 using Torrovel.Privolia.TenantConfigurationTool.Model;
 
 namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
@@ -16,7 +18,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
         /// </summary>
         [TestMethod]
         [DataRow(@"..\..\..\..\Torrovel.Privolia.TenantConfigurationTool.UnitTests\TestResources", "MandateConfiguration.xml", EditMode.ONLINEMODE)]
-        [DataRow(@"..\..\..\..\Torrovel.Privolia.TenantConfigurationTool.UnitTests\TestResources", "MandateConfiguration.xml", EditMode.OFFLINEMODE)]
+        [DataRow(@"..\..\..\..\Torrovel.Privolia.TenantConfigurationTool.UnitTests\TestResources_WithoutLic-File", "MandateConfiguration.xml", EditMode.ONLINEMODE)]
         public void ReadTenantConfiguration_TenantConfigurationFilePathExists_ReturnsBoolean(string configFilePath, string configFilename, EditMode editMode)
         {
             // Arrange
@@ -33,8 +35,8 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
 
             // Assert
             Assert.IsTrue(result);
-            // Only the first mapped tenant's EditMode is compared, so both rows pass only if that
-            // tenant matches each mode given.
+            // Only the first mapped tenant's EditMode is compared. The mapper sets no mode, so a
+            // tenant read from a file is in the default online mode.
             Assert.AreEqual(mappedTenants[0].EditMode, editMode);
         }
 
@@ -89,7 +91,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
         }
 
         /// <summary>
-        /// The expected financial year ID is compared against the first error message returned.
+        /// The first financial year read has the expected ID and passes the check.
         /// </summary>
         [TestMethod]
         [DataRow(@"..\..\..\..\Torrovel.Privolia.TenantConfigurationTool.UnitTests\TestResources", "MandateConfiguration.xml", "NoteBoard-2021")]
@@ -104,12 +106,13 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
             // Only one available user is passed here, unlike the other read tests.
             _ = new ConfigDataAccess().ReadTenantConfiguration(filePath, availableUsers, out var mappedtenants, out _);
 
-            _ = CheckTenant.IsFinancialYearModelValid(mappedtenants[0].FinancialYears[0], out var errorMessagesFinancialYearModel);
+            var isValid = CheckTenant.IsFinancialYearModelValid(mappedtenants[0].FinancialYears[0], out var errorMessagesFinancialYearModel);
 
             Assert.IsTrue(result);
-            // IsFinancialYearModelValid adds messages only for an empty ID, so this assertion
-            // needs the list to hold an entry at index 0.
-            Assert.IsTrue(financialYearId == errorMessagesFinancialYearModel[0]);
+            // IsFinancialYearModelValid adds messages only for an empty ID, so the year read with
+            // the expected ID is valid and has none.
+            Assert.IsTrue(isValid && errorMessagesFinancialYearModel.Count == 0);
+            Assert.AreEqual(financialYearId, mappedtenants[0].FinancialYears[0].FinancialYearID);
         }
 
         /// <summary>
@@ -138,6 +141,36 @@ namespace Torrovel.Privolia.TenantConfigurationTool.UnitTests
 
             Assert.IsTrue(result);
             Assert.AreEqual(newResult, configChanged);
+        }
+
+        [TestMethod]
+        public void TenantModelCopy_KeepsUsersAndOwnFinancialYears()
+        {
+            var tenant = new TenantModel { TenantID = "01" };
+            tenant.AllowedUsers.Add(new CheckedUser(true, "SP$01"));
+            tenant.FinancialYears.Add(new FinancialYearModel { FinancialYearID = "2021" });
+
+            var copy = new TenantModel(tenant);
+            copy.FinancialYears.Clear();
+
+            Assert.AreEqual("SP$01", copy.AllowedUsers.Single().Name);
+            Assert.AreEqual(1, tenant.FinancialYears.Count);
+        }
+
+        [TestMethod]
+        public void WriteAppSettings_NullSettings_KeepsFile()
+        {
+            var folder = Directory.CreateTempSubdirectory().FullName;
+            var configFile = System.IO.Path.Combine(folder, "TenantConfiguration.xml");
+            var appSettingsFile = System.IO.Path.Combine(folder, "appsettings.json");
+            System.IO.File.WriteAllText(configFile, "<TenantConfiguration />");
+            System.IO.File.WriteAllText(appSettingsFile, "{}");
+
+            var written = new AppSettingsSerializer().WriteAppSettings(null, configFile, out _);
+
+            Assert.IsFalse(written);
+            Assert.AreEqual("{}", System.IO.File.ReadAllText(appSettingsFile));
+            Directory.Delete(folder, true);
         }
     }
 }

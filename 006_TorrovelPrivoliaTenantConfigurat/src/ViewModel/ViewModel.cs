@@ -454,10 +454,9 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     newFinancialYearText = true;
                 }
                 var financialYear = (FinancialYearModel)Convert.ChangeType(selectedItem, type);
-                // The owning tenant is found by matching the data folder path, not by reference.
-                // First() throws if no tenant has a year with that path. If two tenants share a
-                // path, the first one wins.
-                Tenant = Tenants.Where(tenant => tenant.FinancialYears.Any(fy => fy.FinanceDataFilesystemLocation == financialYear.FinanceDataFilesystemLocation)).First();
+                // The owning tenant is the one whose year list holds this very year (by reference).
+                // First() throws if no tenant holds it.
+                Tenant = Tenants.Where(tenant => tenant.FinancialYears.Contains(financialYear)).First();
                 FinancialYear = financialYear;
             }
 
@@ -880,6 +879,10 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
         {
             if (DialogOpener.OpenDirectory(FinancialYear.SalaryDataFilesystemLocationDirectoryInfo, out string salaryPath, out string errorMessage))
             {
+                if (string.IsNullOrEmpty(salaryPath))
+                {
+                    return;
+                }
                 FinancialYear.SalaryDataFilesystemLocation = salaryPath;
                 FinancialYear = FinancialYear;
             }
@@ -1020,10 +1023,10 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                             if (loggerData.log4net.root.level.value != loglvl)
                             {
                                 loggerData.log4net.root.level.value = loglvl;
-                                // GetDirectoryName keeps only the parent of LogPath. For example,
-                                // "D:\Logs\Api" puts the log file pattern in "D:\Logs".
-                                loggerData.log4net.appender.file.value = System.IO.Path.GetDirectoryName(LogSettings.LogPath) +
-                                                                         @"\sage50RestApi-%property{ProcessName}-%property{UserName}.log";
+                                // The log file pattern goes into the LogPath folder itself. For
+                                // example, "D:\Logs\Api" gives "D:\Logs\Api\sage50RestApi-...".
+                                loggerData.log4net.appender.file.value = System.IO.Path.Combine(LogSettings.LogPath,
+                                                                         "sage50RestApi-%property{ProcessName}-%property{UserName}.log");
                                 bool success = logger.Serialize(loggerData, OutputPath, out string errorMessage);
                                 if (!success)
                                 {
@@ -1105,11 +1108,12 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                 IConfigDataAccess configdataaccess =
                     new ConfigDataAccess();
                 bool success = configdataaccess.WriteTenantConfiguration(OutputPath, Tenants.ToList(), LogSettings);
-                // A failed write shows the error, but the method still returns true, so
-                // SaveTenants also reports success.
+                // A failed write shows the error and returns false, so SaveTenants reports no
+                // success.
                 if (!success)
                 {
                     ShowErrorControl(Resources.Privolia_RestApi_Konfigtool_ErrorControl_Text_WriteAllData);
+                    return false;
                 }
             }
             catch

@@ -144,7 +144,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer
                 // reading and writing stay paired by directory.
                 string appSettingsFile = Path.Combine(Path.GetDirectoryName(appSettingsPath), appSettingsFileName);
 
-                if (appSettings == null && !File.Exists(appSettingsFile))
+                if (appSettings == null || !File.Exists(appSettingsFile))
                 {
                     errormessage = global::Torrovel.Privolia.TenantConfigurationTool.Properties.Resources.Privolia_RestApi_Konfigtool_ErrorControl_Text_WriteAppSettings_Error + " Path: " + appSettingsFile;
                     return false;

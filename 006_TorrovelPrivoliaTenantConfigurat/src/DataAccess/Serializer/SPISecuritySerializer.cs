@@ -13,6 +13,8 @@ using System.Xml.Serialization;
 public class SPISecuritySerializer
 {
     private static readonly string spiSecurityFileName = "SPISecurity.config";
+    // A serializer built with a root override is not cached by .NET, so it is kept here.
+    private static XmlSerializer rootSerializer;
 
     public bool Deserialize(string spiSecurityFolderPath, out SPISecurityData spiSecurityData, out string errormessage)
     {
@@ -43,7 +45,7 @@ public class SPISecuritySerializer
 
             try
             {
-                var xmlSerializer = new XmlSerializer(typeof(SPISecurityData), xmlRootAttribute);
+                var xmlSerializer = rootSerializer ??= new XmlSerializer(typeof(SPISecurityData), xmlRootAttribute);
 
                 using (XmlReader xmlReader = XmlReader.Create(spiSecurityFilePath))
                 {

@@ -379,6 +379,8 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer
     public class Sage50LoggerSerializer
     {
         private static readonly string restApiLogFileName = "log4net-sage50RestApi.config";
+        // A serializer built with a root override is not cached by .NET, so it is kept here.
+        private static XmlSerializer rootSerializer;
 
         public bool Deserialize(string LoggerFilePath, out Sage50LoggerData loggerData, out string errormessage)
         {
@@ -400,7 +402,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer
                 try
                 {
 
-                    var formatter = new XmlSerializer(typeof(Sage50LoggerData), xRoot);
+                    var formatter = rootSerializer ??= new XmlSerializer(typeof(Sage50LoggerData), xRoot);
                     using (XmlReader reader = XmlReader.Create(logger))
                     {
                         loggerData = (Sage50LoggerData)formatter.Deserialize(reader);

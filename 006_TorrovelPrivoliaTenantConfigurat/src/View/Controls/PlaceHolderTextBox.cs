@@ -49,9 +49,12 @@ namespace Torrovel.Privolia.TenantConfigurationTool.View.Controls
 				string oldPlaceholderText = _placeHolderText;
 
 				_placeHolderText = value;
-				// The current Foreground becomes the typing colour, so it must still hold that
-				// colour when this setter runs.
-				MainTextColour = this.Foreground;
+				// The current Foreground becomes the typing colour, unless it is the placeholder
+				// colour of a placeholder already shown.
+				if (MainTextColour == null || this.Foreground != PlaceHolderColour)
+				{
+					MainTextColour = this.Foreground;
+				}
 				SetPlaceHolderText(PlaceHolderText, oldPlaceholderText);
 			}
 		}
