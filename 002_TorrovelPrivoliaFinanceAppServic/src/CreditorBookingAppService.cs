@@ -284,18 +284,17 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
         {
             foreach (var creditorBooking in creditorBookings)
             {
+                // A creditor without bank details, or without a default one, has no default detail.
+                var defaultPaymentDetailId = paymentDetails.TryGetValue(creditorBooking.CreditorId, out var creditorPaymentDetails)
+                    ? creditorPaymentDetails.FirstOrDefault(bv => bv.IstStandardBankverbindung)?.BankverbindungID : null;
+
                 // if the UseDefault flag is set, take default detail
                 if (creditorBooking.CreditorPaymentDetailId.UseDefault)
                 {
-                    // A creditor without bank details, or without a default one, has no default detail.
-                    creditorBooking.CreditorPaymentDetailId.Id = paymentDetails.TryGetValue(creditorBooking.CreditorId, out var bankDetails)
-                        ? bankDetails.FirstOrDefault(bv => bv.IstStandardBankverbindung)?.BankverbindungID : null;
+                    creditorBooking.CreditorPaymentDetailId.Id = defaultPaymentDetailId;
                 }
-                // otherwise, check if the default detail id is given and set flag appropriately;
-                // a creditor without bank details or without a default one has no default to match
-                else if (paymentDetails.TryGetValue(creditorBooking.CreditorId, out var creditorPaymentDetails)
-                    && creditorPaymentDetails.FirstOrDefault(bv => bv.IstStandardBankverbindung) is { } defaultPaymentDetail
-                    && creditorBooking.CreditorPaymentDetailId.Id == defaultPaymentDetail.BankverbindungID)
+                // otherwise, check if the default detail id is given and set flag appropriately
+                else if (defaultPaymentDetailId != null && creditorBooking.CreditorPaymentDetailId.Id == defaultPaymentDetailId)
                 {
                     creditorBooking.CreditorPaymentDetailId.UseDefault = true;
                 }
