@@ -217,7 +217,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoKrediCreate(string mandantePath, IEnumerable<PersonenkontoKredi> personenkontos, Einstellung lastIdSetting)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
    // The counter takes the PkID of the last account in the given order, which is not necessarily
    // the highest. An empty list stores 0.
    int realLastId = personenkontos.Select(item => item.PkID).LastOrDefault();
@@ -226,7 +226,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    // standard bank connection with the default id.
    var bankverbindungen = personenkontos.Select(item => new BankverbindungKredi() { PkID = item.PkID, BankverbindungID = Sesam.Business.Constants.DefaultBankverbindungID}).ToList();
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () => 
    {
     // Text fields are shortened in place on the caller's objects before insert.
@@ -241,14 +241,14 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoDebiCreate(string mandantePath, IEnumerable<PersonenkontoDebi> personenkontos, Einstellung lastIdSetting)
   {    
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
    // The counter takes the PkID of the last account in the given order; an empty list stores 0.
    int realLastId = personenkontos.Select(item => item.PkID).LastOrDefault();
 
    // Each new debtor account gets one standard bank connection with the default id.
    var bankverbindungen = personenkontos.Select(item => new BankverbindungDebi() { PkID = item.PkID, BankverbindungID = Sesam.Business.Constants.DefaultBankverbindungID }).ToList();
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     // Text fields are shortened in place on the caller's objects before insert.
@@ -263,9 +263,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoKrediUpdate(string mandantePath, IEnumerable<PersonenkontoKredi> personenkontos)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     this.PersonenkontoKrediFixLengths(personenkontos);
@@ -276,9 +276,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoDebiUpdate(string mandantePath, IEnumerable<PersonenkontoDebi> personenkontos)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     this.PersonenkontoDebiFixLengths(personenkontos);
