@@ -668,14 +668,14 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    // Numbers given in the batch and those assigned so far are taken, so no two vouchers of the
    // batch get the same number.
    var takenBelegNummern = ledgerBookings.Select(item => item.VoucherId).Where(item => item != Sesam.Business.Constants.NullBelegNummer).ToHashSet();
-   foreach(var ledgerBookings_ in ledgerBookings)
+   foreach(var ledgerBooking in ledgerBookings)
    {
      // Only bookings still carrying the null voucher number get a number; bookings that arrive
      // with a number keep it.
-     if (ledgerBookings_.VoucherId == Sesam.Business.Constants.NullBelegNummer)
+     if (ledgerBooking.VoucherId == Sesam.Business.Constants.NullBelegNummer)
      {
-       var all_einstellungen = this.EinstellungFindAll(mandantePath);
-       var belegNummernkreis = DalObjectFactory.CreateBelegNummernkreisFinder(dbAccess).FindByBelegNummernkreisID(all_einstellungen.DefaultBuchungBelegNummernkreis);
+       var einstellungen = this.EinstellungFindAll(mandantePath);
+       var belegNummernkreis = DalObjectFactory.CreateBelegNummernkreisFinder(dbAccess).FindByBelegNummernkreisID(einstellungen.DefaultBuchungBelegNummernkreis);
        // Without a valid default voucher number range no number can be assigned, so the whole
        // batch is rejected before any voucher is built.
        if (belegNummernkreis == null)
@@ -686,9 +686,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
        // by this batch.
        var currentBelegNummer = belegNummernkreis.NaechsteBelegNummer == Sesam.Business.Constants.NullBelegNummer ? Sesam.Business.Constants.MinimumBelegNummer : belegNummernkreis.NaechsteBelegNummer;
 
-       ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(currentBelegNummer);
-       while (!takenBelegNummern.Add(ledgerBookings_.VoucherId))
-         ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(ledgerBookings_.VoucherId + 1);
+       ledgerBooking.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(currentBelegNummer);
+       while (!takenBelegNummern.Add(ledgerBooking.VoucherId))
+         ledgerBooking.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(ledgerBooking.VoucherId + 1);
      }
    }
 
