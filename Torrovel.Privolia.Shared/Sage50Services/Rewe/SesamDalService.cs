@@ -711,13 +711,13 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    if (transaction.EndedSuccessfully)
    {
     // update the vouchers ids
-    var tmpLedgerBookings = ledgerBookings.ToList();
-    var tmpBelegs = belegs.ToList();
-    for(int pos = 0; pos < tmpLedgerBookings.Count(); pos++)
+    var ledgerBookingList = ledgerBookings.ToList();
+    var belegList = belegs.ToList();
+    for(int pos = 0; pos < ledgerBookingList.Count(); pos++)
     {
      // The voucher at position pos was built from the booking at the same position, so the indexes
      // line up.
-     tmpLedgerBookings[pos].VoucherId = tmpBelegs[pos].BelegNummer;
+     ledgerBookingList[pos].VoucherId = belegList[pos].BelegNummer;
     }
    }
    else
