@@ -296,17 +296,17 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
     finder.JoinAdresse = true;
    // The ledger account is always joined because its currency is filled in below.
    finder.JoinFibuKonto = true;
-   var customers = finder.FindAll(limit, offset, orderBy);
+   var personenkontos = finder.FindAll(limit, offset, orderBy);
    if (includeSubresource == false)
    {
     // Addresses were not requested, so they are cleared even where the finder filled them.
-    customers.ToList().ForEach(item => item.Adresse = null);
+    personenkontos.ToList().ForEach(item => item.Adresse = null);
    }
    // Accounts without a foreign currency show the mandate's key currency; if that setting is
    // missing, the value is null.
-   customers.Where(item => item.FibuKonto != null).Where(item => string.IsNullOrEmpty(item?.FibuKonto?.FremdwaehrungKuerzel)).ToList().ForEach(item => item.FibuKonto.FremdwaehrungKuerzel = defaultCurrency?.Wert);
+   personenkontos.Where(item => item.FibuKonto != null).Where(item => string.IsNullOrEmpty(item?.FibuKonto?.FremdwaehrungKuerzel)).ToList().ForEach(item => item.FibuKonto.FremdwaehrungKuerzel = defaultCurrency?.Wert);
 
-   return customers;
+   return personenkontos;
   }
 
   private Personenkonto PersonenkontoFindByID(string mandantePath, int personenkontoId, bool kredi, bool includeSubresource)
