@@ -483,9 +483,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    belegs.ForEach(beleg => {
      // Vouchers and filtered bookings share the same order, so the voucher's position selects the
      // creditor booking it came from.
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      // Creditor vouchers are marked as external manual bookings, while debtor vouchers below are
      // marked as plain manual bookings.
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
@@ -511,9 +511,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    }); 
@@ -537,9 +537,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -567,9 +567,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
    belegs.ForEach(beleg => {
      // The position of the voucher in the list selects the debtor booking it was built from.
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -592,9 +592,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -618,9 +618,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
