@@ -202,13 +202,13 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
         OffenerPosten OffenerPostenKrediFindByOpId(string mandantePath, string opId);
 
-        IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> list);
+        IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> opIds);
 
         IEnumerable<OffenerPosten> OffenerPostenDebiFindByIdAndDate(string mandantePath, int debtorIdFrom, int debtorIdTo, DateTime voucherDateFrom, DateTime voucherDateTo, int limit, int offset);
 
         OffenerPosten OffenerPostenDebiFindByOpId(string mandantePath, string opId);
 
-        IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> list);
+        IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> opIds);
 
         /// <summary>
         /// Writes open items together with their bookings, so both are passed in one call along

@@ -1069,10 +1069,10 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpID(opId);
   }
 
-  public IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> list)
+  public IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> opIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpIDList(list.ToList());
+   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpIDList(opIds.ToList());
   }
 
   public IEnumerable<OffenerPosten> OffenerPostenDebiFindByIdAndDate(string mandantePath, int debtorIdFrom, int debtorIdTo,
@@ -1088,10 +1088,10 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpID(opId);
   }
 
-  public IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> list)
+  public IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> opIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpIDList(list.ToList());
+   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpIDList(opIds.ToList());
   }
 
   public void OffenerPostenKrediCreate(string mandantePath, IEnumerable<OffenerPostenKredi> offenerPostens, IEnumerable<CreditorBooking> creditorBookings, Einstellung lastIdSetting)
