@@ -189,11 +189,11 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    }
   }
 
-  void PersonenkontoKrediFixLengths(IEnumerable<PersonenkontoKredi> list)
+  void PersonenkontoKrediFixLengths(IEnumerable<PersonenkontoKredi> personenkontos)
   {
-   foreach (PersonenkontoKredi item in list)
+   foreach (PersonenkontoKredi personenkonto in personenkontos)
    {
-    this.PersonenkontoKrediFixLengths(item);
+    this.PersonenkontoKrediFixLengths(personenkonto);
    }
   }
 
@@ -207,11 +207,11 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    }
   }
 
-  void PersonenkontoDebiFixLengths(IEnumerable<PersonenkontoDebi> list)
+  void PersonenkontoDebiFixLengths(IEnumerable<PersonenkontoDebi> personenkontos)
   {
-   foreach (PersonenkontoDebi item in list)
+   foreach (PersonenkontoDebi personenkonto in personenkontos)
    {
-    this.PersonenkontoDebiFixLengths(item);
+    this.PersonenkontoDebiFixLengths(personenkonto);
    }
   }
 
