@@ -45,11 +45,9 @@ public class Sage50Service : ISage50Service
 
     public void CheckSage50UserPermission(string sage50UserName, Permission requiredSage50Permission, string spiSecurityconfigLocation)
     {
-        // Despite the variable name, this is the authorization service and checks a permission,
-        // not a licence.
-        using (ISage50AuthorizationService sage50LicenseService = new Sage50AuthorizationService(spiSecurityconfigLocation))
+        using (ISage50AuthorizationService sage50AuthorizationService = new Sage50AuthorizationService(spiSecurityconfigLocation))
         {
-            sage50LicenseService.CheckUserPermission(sage50UserName, requiredSage50Permission);
+            sage50AuthorizationService.CheckUserPermission(sage50UserName, requiredSage50Permission);
         }
     }
 
