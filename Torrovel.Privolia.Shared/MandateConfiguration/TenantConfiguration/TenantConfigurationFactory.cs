@@ -179,9 +179,8 @@ namespace Torrovel.Privolia.Shared.MandateConfiguration.TenantConfiguration
                 TenantConfiguration.Serialize(tenantConfiguration, targetPath);
                 return true;
             }
-            catch (Exception e)
+            catch
             {
-                var msg = e.Message;
                 return false;
             }
         }
