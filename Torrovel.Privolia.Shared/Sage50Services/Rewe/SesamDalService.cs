@@ -970,8 +970,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
   public IEnumerable<Adresse> AdresseFindByID(string mandantePath, IEnumerable<string> adresseIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   var result = DalObjectFactory.CreateAdresseFinder(dbAccess).FindByAdresseID(adresseIds.ToList());
-   return result;
+   return DalObjectFactory.CreateAdresseFinder(dbAccess).FindByAdresseID(adresseIds.ToList());
   }
 
   void AdresseFixLengths(Adresse adresse)
