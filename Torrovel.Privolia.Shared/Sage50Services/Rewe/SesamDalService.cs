@@ -189,11 +189,11 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    }
   }
 
-  void PersonenkontoKrediFixLengths(IEnumerable<PersonenkontoKredi> list)
+  void PersonenkontoKrediFixLengths(IEnumerable<PersonenkontoKredi> personenkontos)
   {
-   foreach (PersonenkontoKredi item in list)
+   foreach (PersonenkontoKredi personenkonto in personenkontos)
    {
-    this.PersonenkontoKrediFixLengths(item);
+    this.PersonenkontoKrediFixLengths(personenkonto);
    }
   }
 
@@ -207,17 +207,17 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    }
   }
 
-  void PersonenkontoDebiFixLengths(IEnumerable<PersonenkontoDebi> list)
+  void PersonenkontoDebiFixLengths(IEnumerable<PersonenkontoDebi> personenkontos)
   {
-   foreach (PersonenkontoDebi item in list)
+   foreach (PersonenkontoDebi personenkonto in personenkontos)
    {
-    this.PersonenkontoDebiFixLengths(item);
+    this.PersonenkontoDebiFixLengths(personenkonto);
    }
   }
 
   public void PersonenkontoKrediCreate(string mandantePath, IEnumerable<PersonenkontoKredi> personenkontos, Einstellung lastIdSetting)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
    // The counter takes the PkID of the last account in the given order, which is not necessarily
    // the highest. An empty list stores 0.
    int realLastId = personenkontos.Select(item => item.PkID).LastOrDefault();
@@ -226,7 +226,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    // standard bank connection with the default id.
    var bankverbindungen = personenkontos.Select(item => new BankverbindungKredi() { PkID = item.PkID, BankverbindungID = Sesam.Business.Constants.DefaultBankverbindungID}).ToList();
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () => 
    {
     // Text fields are shortened in place on the caller's objects before insert.
@@ -241,14 +241,14 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoDebiCreate(string mandantePath, IEnumerable<PersonenkontoDebi> personenkontos, Einstellung lastIdSetting)
   {    
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
    // The counter takes the PkID of the last account in the given order; an empty list stores 0.
    int realLastId = personenkontos.Select(item => item.PkID).LastOrDefault();
 
    // Each new debtor account gets one standard bank connection with the default id.
    var bankverbindungen = personenkontos.Select(item => new BankverbindungDebi() { PkID = item.PkID, BankverbindungID = Sesam.Business.Constants.DefaultBankverbindungID }).ToList();
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     // Text fields are shortened in place on the caller's objects before insert.
@@ -263,9 +263,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoKrediUpdate(string mandantePath, IEnumerable<PersonenkontoKredi> personenkontos)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     this.PersonenkontoKrediFixLengths(personenkontos);
@@ -276,9 +276,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
   public void PersonenkontoDebiUpdate(string mandantePath, IEnumerable<PersonenkontoDebi> personenkontos)
   {
-   var dbAccess = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
+   var mandateConfiguration = ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath);
 
-   using DbAccess db = DbAccessFactory.CreateDbAccess(dbAccess);
+   using DbAccess db = DbAccessFactory.CreateDbAccess(mandateConfiguration);
    this.ExecuteInTransaction(db, () =>
    {
     this.PersonenkontoDebiFixLengths(personenkontos);
@@ -296,17 +296,17 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
     finder.JoinAdresse = true;
    // The ledger account is always joined because its currency is filled in below.
    finder.JoinFibuKonto = true;
-   var customers = finder.FindAll(limit, offset, orderBy);
+   var personenkontos = finder.FindAll(limit, offset, orderBy);
    if (includeSubresource == false)
    {
     // Addresses were not requested, so they are cleared even where the finder filled them.
-    customers.ToList().ForEach(item => item.Adresse = null);
+    personenkontos.ToList().ForEach(item => item.Adresse = null);
    }
    // Accounts without a foreign currency show the mandate's key currency; if that setting is
    // missing, the value is null.
-   customers.Where(item => item.FibuKonto != null).Where(item => string.IsNullOrEmpty(item?.FibuKonto?.FremdwaehrungKuerzel)).ToList().ForEach(item => item.FibuKonto.FremdwaehrungKuerzel = defaultCurrency?.Wert);
+   personenkontos.Where(item => item.FibuKonto != null).Where(item => string.IsNullOrEmpty(item?.FibuKonto?.FremdwaehrungKuerzel)).ToList().ForEach(item => item.FibuKonto.FremdwaehrungKuerzel = defaultCurrency?.Wert);
 
-   return customers;
+   return personenkontos;
   }
 
   private Personenkonto PersonenkontoFindByID(string mandantePath, int personenkontoId, bool kredi, bool includeSubresource)
@@ -483,9 +483,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    belegs.ForEach(beleg => {
      // Vouchers and filtered bookings share the same order, so the voucher's position selects the
      // creditor booking it came from.
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      // Creditor vouchers are marked as external manual bookings, while debtor vouchers below are
      // marked as plain manual bookings.
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
@@ -511,9 +511,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    }); 
@@ -537,9 +537,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var cb = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = cb.CreditorBookingId;
-     beleg.PkID_EntstandenerOP = cb.CreditorId;
+     var creditorBooking = creditorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = creditorBooking.CreditorBookingId;
+     beleg.PkID_EntstandenerOP = creditorBooking.CreditorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchungExtern;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -567,9 +567,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
 
    belegs.ForEach(beleg => {
      // The position of the voucher in the list selects the debtor booking it was built from.
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -592,9 +592,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -618,9 +618,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    var belegs = this.CreateBelege(mandantePath, ledgerBookings).ToList();
 
    belegs.ForEach(beleg => {
-     var db = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
-     beleg.OpID_EntstandenerOP = db.DebtorBookingId;
-     beleg.PkID_EntstandenerOP = db.DebtorId;
+     var debtorBooking = debtorBookingsWithLedgerBooking[belegs.IndexOf(beleg)];
+     beleg.OpID_EntstandenerOP = debtorBooking.DebtorBookingId;
+     beleg.PkID_EntstandenerOP = debtorBooking.DebtorId;
      beleg.BuchungsUrsprung = BuchungsUrsprung.ManuelleBuchung;
      beleg.BuchungsMaskeTyp = BuchungsMaskeTyp.OffenePosten;
    });
@@ -668,14 +668,14 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    // Numbers given in the batch and those assigned so far are taken, so no two vouchers of the
    // batch get the same number.
    var takenBelegNummern = ledgerBookings.Select(item => item.VoucherId).Where(item => item != Sesam.Business.Constants.NullBelegNummer).ToHashSet();
-   foreach(var ledgerBookings_ in ledgerBookings)
+   foreach(var ledgerBooking in ledgerBookings)
    {
      // Only bookings still carrying the null voucher number get a number; bookings that arrive
      // with a number keep it.
-     if (ledgerBookings_.VoucherId == Sesam.Business.Constants.NullBelegNummer)
+     if (ledgerBooking.VoucherId == Sesam.Business.Constants.NullBelegNummer)
      {
-       var all_einstellungen = this.EinstellungFindAll(mandantePath);
-       var belegNummernkreis = DalObjectFactory.CreateBelegNummernkreisFinder(dbAccess).FindByBelegNummernkreisID(all_einstellungen.DefaultBuchungBelegNummernkreis);
+       var einstellungen = this.EinstellungFindAll(mandantePath);
+       var belegNummernkreis = DalObjectFactory.CreateBelegNummernkreisFinder(dbAccess).FindByBelegNummernkreisID(einstellungen.DefaultBuchungBelegNummernkreis);
        // Without a valid default voucher number range no number can be assigned, so the whole
        // batch is rejected before any voucher is built.
        if (belegNummernkreis == null)
@@ -686,9 +686,9 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
        // by this batch.
        var currentBelegNummer = belegNummernkreis.NaechsteBelegNummer == Sesam.Business.Constants.NullBelegNummer ? Sesam.Business.Constants.MinimumBelegNummer : belegNummernkreis.NaechsteBelegNummer;
 
-       ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(currentBelegNummer);
-       while (!takenBelegNummern.Add(ledgerBookings_.VoucherId))
-         ledgerBookings_.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(ledgerBookings_.VoucherId + 1);
+       ledgerBooking.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(currentBelegNummer);
+       while (!takenBelegNummern.Add(ledgerBooking.VoucherId))
+         ledgerBooking.VoucherId = DalObjectFactory.CreateBelegFinder(dbAccess).GetNextFreeBelegNummer(ledgerBooking.VoucherId + 1);
      }
    }
 
@@ -711,13 +711,13 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    if (transaction.EndedSuccessfully)
    {
     // update the vouchers ids
-    var tmpLedgerBookings = ledgerBookings.ToList();
-    var tmpBelegs = belegs.ToList();
-    for(int pos = 0; pos < tmpLedgerBookings.Count(); pos++)
+    var ledgerBookingList = ledgerBookings.ToList();
+    var belegList = belegs.ToList();
+    for(int pos = 0; pos < ledgerBookingList.Count(); pos++)
     {
      // The voucher at position pos was built from the booking at the same position, so the indexes
      // line up.
-     tmpLedgerBookings[pos].VoucherId = tmpBelegs[pos].BelegNummer;
+     ledgerBookingList[pos].VoucherId = belegList[pos].BelegNummer;
     }
    }
    else
@@ -970,8 +970,7 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
   public IEnumerable<Adresse> AdresseFindByID(string mandantePath, IEnumerable<string> adresseIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   var result = DalObjectFactory.CreateAdresseFinder(dbAccess).FindByAdresseID(adresseIds.ToList());
-   return result;
+   return DalObjectFactory.CreateAdresseFinder(dbAccess).FindByAdresseID(adresseIds.ToList());
   }
 
   void AdresseFixLengths(Adresse adresse)
@@ -1069,10 +1068,10 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpID(opId);
   }
 
-  public IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> list)
+  public IEnumerable<OffenerPosten> OffenerPostenKrediFindByOpIdList(string mandantePath, IEnumerable<string> opIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpIDList(list.ToList());
+   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_K).FindByOpIDList(opIds.ToList());
   }
 
   public IEnumerable<OffenerPosten> OffenerPostenDebiFindByIdAndDate(string mandantePath, int debtorIdFrom, int debtorIdTo,
@@ -1088,10 +1087,10 @@ namespace Torrovel.Privolia.Shared.Sage50Services.Rewe
    return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpID(opId);
   }
 
-  public IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> list)
+  public IEnumerable<OffenerPosten> OffenerPostenDebiFindByOpIdList(string mandantePath, IEnumerable<string> opIds)
   {
    using var dbAccess = DbAccessFactory.CreateDbAccess(ConfigurationFactoryRegistry.ConfigurationFactory.CreateMandateConfiguration(mandantePath));
-   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpIDList(list.ToList());
+   return DalObjectFactory.CreateOffenerPostenSqlFinder(dbAccess, DbTableType.OffenerPosten_D).FindByOpIDList(opIds.ToList());
   }
 
   public void OffenerPostenKrediCreate(string mandantePath, IEnumerable<OffenerPostenKredi> offenerPostens, IEnumerable<CreditorBooking> creditorBookings, Einstellung lastIdSetting)
