@@ -32,7 +32,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingCreating,
                 tenantId,
@@ -50,20 +50,20 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             // check if creditors exist
             var creditorIds = creditorBookings.Select(item => item.CreditorId).Distinct();
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
 
             // check if payment detail exist
-            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(authInfos.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
+            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
             // check if kontounless exist
             var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
 
             // One semaphore per tenant path, matched case-insensitively, serialises the duplicate
             // checks, the read of the last id, id generation and the write. Without it two
             // concurrent creates for the same tenant could read the same last id and produce the
             // same booking ids.
-            SemaphoreSlim sem = TenantLocks.GetOrAdd(authInfos.FullName, _ => new SemaphoreSlim(1, 1));
+            SemaphoreSlim sem = TenantLocks.GetOrAdd(mandantePath.FullName, _ => new SemaphoreSlim(1, 1));
             // Wait is blocking and has no timeout, so a create waits until any other create for
             // the same tenant path has finished.
             sem.Wait();
@@ -71,14 +71,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             {
                 // The last id has to be read inside the lock. Reading it before Wait would allow a
                 // stale value after another request has committed.
-                var lastIdSetting = SesamDalService.ReadLastIdCreditorBookingSetting(authInfos.FullName);
+                var lastIdSetting = SesamDalService.ReadLastIdCreditorBookingSetting(mandantePath.FullName);
 
                 GenerateIds(lastIdSetting, creditorBookings);
 
                 // Duplicate and existence checks run inside the lock, after numbering, so that the
                 // generated ids are checked as well and a concurrent create cannot insert the same
                 // id or EndToEndId between the check and the write.
-                Validate(authInfos, creditorBookings, creditors, paymentDetails);
+                Validate(mandantePath, creditorBookings, creditors, paymentDetails);
 
                 FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
 
@@ -90,7 +90,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 // The last-id setting is passed along with the bookings, which are already mutated
                 // with their generated ids, EndToEndIds and default flags. The returned collection
                 // therefore reflects what was written.
-                SesamDalService.OffenerPostenKrediCreate(authInfos.FullName, creditorBokings, creditorBookings, lastIdSetting);
+                SesamDalService.OffenerPostenKrediCreate(mandantePath.FullName, creditorBokings, creditorBookings, lastIdSetting);
             }
             finally
             {
@@ -107,7 +107,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingUpdating,
                 tenantId,
@@ -120,17 +120,17 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             FillEmptyEndToEndIds(creditorBookings);
 
             var creditorIds = creditorBookings.Select(item => item.CreditorId).Distinct();
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
 
             // check if payment detail exist
-            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(authInfos.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
+            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
             // check if kontounless exist
             var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
 
             // No id generation takes place on update, and no tenant lock is taken.
-            Validate(authInfos, creditorBookings, creditors, paymentDetails, true);
+            Validate(mandantePath, creditorBookings, creditors, paymentDetails, true);
 
             FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
 
@@ -141,7 +141,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // The stored RecordId, Revision and RevisionInfoID are copied onto the outgoing
             // objects so the update carries the current row version. Items that are not found keep
             // the values produced by the mapping.
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(authInfos.FullName, creditorBokings.Select(o => (o as OffenerPosten).OpID)).ToList();
+            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, creditorBokings.Select(o => (o as OffenerPosten).OpID)).ToList();
             foreach (var op in creditorBokings)
             {
                 // fill because of concurrency reasons
@@ -152,7 +152,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             }
 
             // update creditor bookings
-            SesamDalService.OffenerPostenKrediUpdate(authInfos.FullName, creditorBokings, creditorBookings);
+            SesamDalService.OffenerPostenKrediUpdate(mandantePath.FullName, creditorBokings, creditorBookings);
 
             return creditorBookings;
         }
@@ -164,7 +164,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingDeleting,
                 tenantId,
@@ -173,7 +173,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Null is passed as the bank detail because only the identity and version fields
             // matter for deletion. Input is not validated beyond null and empty checks.
             var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(null)).ToList();
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(authInfos.FullName, offenerPostenCreditors.Select(o => (o as OffenerPosten).OpID)).ToList();
+            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => (o as OffenerPosten).OpID)).ToList();
             foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
@@ -184,27 +184,27 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             }
 
             // delete creditor bookings
-            SesamDalService.OffenerPostenKrediDelete(authInfos.FullName, offenerPostenCreditors, creditorBookings);
+            SesamDalService.OffenerPostenKrediDelete(mandantePath.FullName, offenerPostenCreditors, creditorBookings);
 
             return creditorBookings;
         }
 
         public IEnumerable<CreditorBooking> GetByCreditorIdAndVoucherDate(string authId, string tenantId, string financialYearId, int creditorIdFrom, int creditorIdTo, DateTime? voucherDateFrom, DateTime? voucherDateTo, int limit, int offset)
         {
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
             // A missing voucher date leaves that end of the range open.
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(authInfos.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
+            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(mandantePath.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
 
             var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
             var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
-            var belege = SesamDalService.BelegFindByOffenerPostenId(authInfos.FullName, opIDs);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
+            var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             // Vouchers are keyed by the first non-empty OpID among their sorted postings, and only
             // the first voucher per key is kept. A voucher with no OpID gets a null key, which
             // makes ToDictionary throw ArgumentNullException.
@@ -216,8 +216,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Adds counter-account ids that are not already present, so one lookup covers both
             // sides of every posting.
             belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
-            var defaultCurrency = SesamDalService.ReadMandateCurrency(authInfos.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
 
             // The result is lazily evaluated, so the mapping runs each time the caller enumerates
             // it.
@@ -241,27 +241,27 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         public IEnumerable<CreditorBooking> GetByOpIdList(string authId, string tenantId, string financialYearId, IEnumerable<string> list)
         {
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByOpIdList(authInfos.FullName, list);
+            var creditorBokings = SesamDalService.OffenerPostenKrediFindByOpIdList(mandantePath.FullName, list);
 
             var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
             var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
-            var belege = SesamDalService.BelegFindByOffenerPostenId(authInfos.FullName, opIDs);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
+            var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             var belegByOpID = belege.GroupBy(
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
             ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
             var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
             belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
-            var defaultCurrency = SesamDalService.ReadMandateCurrency(authInfos.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
 
             return creditorBokings.Select(item =>
             {
