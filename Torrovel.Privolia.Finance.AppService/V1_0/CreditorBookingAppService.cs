@@ -141,14 +141,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // The stored RecordId, Revision and RevisionInfoID are copied onto the outgoing
             // objects so the update carries the current row version. Items that are not found keep
             // the values produced by the mapping.
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, creditorBokings.Select(o => (o as OffenerPosten).OpID)).ToList();
+            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, creditorBokings.Select(o => o.OpID)).ToList();
             foreach (var op in creditorBokings)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == (op as OffenerPosten).OpID);
+                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
-                (op as OffenerPosten).Revision = fillFromObject?.Revision ?? (op as OffenerPosten).Revision;
-                (op as OffenerPosten).RevisionInfoID = fillFromObject?.RevisionInfoID ?? (op as OffenerPosten).RevisionInfoID;
+                op.Revision = fillFromObject?.Revision ?? op.Revision;
+                op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
             }
 
             // update creditor bookings
@@ -173,14 +173,14 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Null is passed as the bank detail because only the identity and version fields
             // matter for deletion. Input is not validated beyond null and empty checks.
             var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(null)).ToList();
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => (o as OffenerPosten).OpID)).ToList();
+            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
             foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == (op as OffenerPosten).OpID);
+                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
-                (op as OffenerPosten).Revision = fillFromObject?.Revision ?? (op as OffenerPosten).Revision;
-                (op as OffenerPosten).RevisionInfoID = fillFromObject?.RevisionInfoID ?? (op as OffenerPosten).RevisionInfoID;
+                op.Revision = fillFromObject?.Revision ?? op.Revision;
+                op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
             }
 
             // delete creditor bookings
