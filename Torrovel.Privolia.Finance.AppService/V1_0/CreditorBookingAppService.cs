@@ -85,12 +85,12 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 // The lookup is deferred, so paymentDetails is read only when
                 // OffenerPostenKrediCreate enumerates the sequence, which happens after
                 // GenerateIds. A creditor without bank details or a detail id with no match yields null.
-                var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
+                var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
 
                 // The last-id setting is passed along with the bookings, which are already mutated
                 // with their generated ids, EndToEndIds and default flags. The returned collection
                 // therefore reflects what was written.
-                SesamDalService.OffenerPostenKrediCreate(mandantePath.FullName, creditorBokings, creditorBookings, lastIdSetting);
+                SesamDalService.OffenerPostenKrediCreate(mandantePath.FullName, offenerPostenCreditors, creditorBookings, lastIdSetting);
             }
             finally
             {
@@ -136,23 +136,23 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             // ToList is needed because the loop below mutates these objects, and a deferred Select
             // would hand fresh copies to the update call.
-            var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
+            var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
 
             // The stored RecordId, Revision and RevisionInfoID are copied onto the outgoing
             // objects so the update carries the current row version. Items that are not found keep
             // the values produced by the mapping.
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, creditorBokings.Select(o => o.OpID)).ToList();
-            foreach (var op in creditorBokings)
+            var existingOffenerPostenCreditors = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
+            foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == op.OpID);
+                var fillFromObject = existingOffenerPostenCreditors.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
                 op.Revision = fillFromObject?.Revision ?? op.Revision;
                 op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
             }
 
             // update creditor bookings
-            SesamDalService.OffenerPostenKrediUpdate(mandantePath.FullName, creditorBokings, creditorBookings);
+            SesamDalService.OffenerPostenKrediUpdate(mandantePath.FullName, offenerPostenCreditors, creditorBookings);
 
             return creditorBookings;
         }
@@ -173,11 +173,11 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Null is passed as the bank detail because only the identity and version fields
             // matter for deletion. Input is not validated beyond null and empty checks.
             var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(null)).ToList();
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
+            var existingOffenerPostenCreditors = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
             foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == op.OpID);
+                var fillFromObject = existingOffenerPostenCreditors.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
                 op.Revision = fillFromObject?.Revision ?? op.Revision;
                 op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
@@ -198,10 +198,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 financialYearId);
 
             // A missing voucher date leaves that end of the range open.
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(mandantePath.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
+            var offenerPostenCreditors = SesamDalService.OffenerPostenKrediFindByIdAndDate(mandantePath.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
 
-            var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
-            var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
+            var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
+            var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
             var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
             var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
@@ -221,7 +221,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             // The result is lazily evaluated, so the mapping runs each time the caller enumerates
             // it.
-            return creditorBokings.Select(item =>
+            return offenerPostenCreditors.Select(item =>
             {
                 var beleg = belegByOpID.ContainsKey(item.OpID) ? belegByOpID[item.OpID] : default;
                 var creditor = creditors.ContainsKey(item.PkID) ? creditors[item.PkID] : default;
@@ -247,10 +247,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 tenantId,
                 financialYearId);
 
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByOpIdList(mandantePath.FullName, list);
+            var offenerPostenCreditors = SesamDalService.OffenerPostenKrediFindByOpIdList(mandantePath.FullName, list);
 
-            var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
-            var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
+            var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
+            var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
             var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
             var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
@@ -263,7 +263,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
             var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
 
-            return creditorBokings.Select(item =>
+            return offenerPostenCreditors.Select(item =>
             {
                 var beleg = belegByOpID.ContainsKey(item.OpID) ? belegByOpID[item.OpID] : default;
                 var creditor = creditors.ContainsKey(item.PkID) ? creditors[item.PkID] : default;
