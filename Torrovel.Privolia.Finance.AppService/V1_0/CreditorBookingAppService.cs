@@ -55,9 +55,9 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // check if payment detail exist
             var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
-            // check if kontounless exist
-            var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            // check if accounts exist
+            var accountIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(account => account.KontoID, account => account);
 
             // One semaphore per tenant path, matched case-insensitively, serialises the duplicate
             // checks, the read of the last id, id generation and the write. Without it two
@@ -125,9 +125,9 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // check if payment detail exist
             var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
-            // check if kontounless exist
-            var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            // check if accounts exist
+            var accountIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(account => account.KontoID, account => account);
 
             // No id generation takes place on update, and no tenant lock is taken.
             Validate(mandantePath, creditorBookings, creditors, paymentDetails, true);
@@ -212,12 +212,12 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
             ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
-            var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
+            var accountIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
             // Adds counter-account ids that are not already present, so one lookup covers both
             // sides of every posting.
-            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
+            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountIds.Contains(item)).ToList().ForEach(item => accountIds.Add(item));
             var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(item => item.KontoID, item => item);
 
             // The result is lazily evaluated, so the mapping runs each time the caller enumerates
             // it.
@@ -258,10 +258,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
             ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
-            var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
-            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
+            var accountIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
+            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountIds.Contains(item)).ToList().ForEach(item => accountIds.Add(item));
             var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(item => item.KontoID, item => item);
 
             return offenerPostenCreditors.Select(item =>
             {
