@@ -63,10 +63,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // checks, the read of the last id, id generation and the write. Without it two
             // concurrent creates for the same tenant could read the same last id and produce the
             // same booking ids.
-            SemaphoreSlim sem = TenantLocks.GetOrAdd(mandantePath.FullName, _ => new SemaphoreSlim(1, 1));
+            SemaphoreSlim tenantLock = TenantLocks.GetOrAdd(mandantePath.FullName, _ => new SemaphoreSlim(1, 1));
             // Wait is blocking and has no timeout, so a create waits until any other create for
             // the same tenant path has finished.
-            sem.Wait();
+            tenantLock.Wait();
             try
             {
                 // The last id has to be read inside the lock. Reading it before Wait would allow a
@@ -94,7 +94,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             }
             finally
             {
-                sem.Release();
+                tenantLock.Release();
             }
 
             return creditorBookings;
