@@ -270,20 +270,20 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 }
 
                 // kontos only holds the accounts that were found.
-                foreach (LedgerTransaction LedgerTransaction in debtorBooking.LedgerBooking.LedgerTransactions)
+                foreach (LedgerTransaction ledgerTransaction in debtorBooking.LedgerBooking.LedgerTransactions)
                 {
-                    if (!kontos.ContainsKey(LedgerTransaction.AccountId))
+                    if (!kontos.ContainsKey(ledgerTransaction.AccountId))
                     {
                         throw new ValidationException("Missing one or more accounts");
                     }
 
-                    if (LedgerTransaction.TaxRateId.UseDefault)
+                    if (ledgerTransaction.TaxRateId.UseDefault)
                     {
-                        LedgerTransaction.TaxRateId.Id = kontos[LedgerTransaction.AccountId].StandardSteuersatzID;
+                        ledgerTransaction.TaxRateId.Id = kontos[ledgerTransaction.AccountId].StandardSteuersatzID;
                     }
-                    else if (LedgerTransaction.TaxRateId.Id == kontos[LedgerTransaction.AccountId].StandardSteuersatzID)
+                    else if (ledgerTransaction.TaxRateId.Id == kontos[ledgerTransaction.AccountId].StandardSteuersatzID)
                     {
-                        LedgerTransaction.TaxRateId.UseDefault = true;
+                        ledgerTransaction.TaxRateId.UseDefault = true;
                     }
                 }
             }
