@@ -152,10 +152,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorCreating, tenantId, financialYearId);
 
-            DebtorValidator tenantValidator = new DebtorValidator();
+            DebtorValidator validator = new DebtorValidator();
             // Each debtor is validated on its own field rules first. The first invalid item
             // throws, and nothing is written.
-            debtors.ToList().ForEach(item => tenantValidator.ValidateAndThrow(item));
+            debtors.ToList().ForEach(item => validator.ValidateAndThrow(item));
 
             Validate(mandantePath.FullName, debtors, out IEnumerable<Adresse> addresses, out IEnumerable<Konto> accounts);
 
@@ -241,8 +241,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             DirectoryInfo mandantePath = CheckSage50UserSecurityAndLicense(authId, Permission.DebtorUpdating, tenantId, financialYearId);
 
-            DebtorValidator tenantValidator = new DebtorValidator();
-            debtors.ToList().ForEach(item => tenantValidator.ValidateAndThrow(item));
+            DebtorValidator validator = new DebtorValidator();
+            debtors.ToList().ForEach(item => validator.ValidateAndThrow(item));
 
             Validate(mandantePath.FullName, debtors, out IEnumerable<Adresse> addresses, out IEnumerable<Konto> accounts);
 
