@@ -177,10 +177,10 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         private bool HasNonExistingCreditors(List<int> personenkontoIds, DirectoryInfo mandantePath)
         {
-            var existingPms = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, personenkontoIds, false);
+            var existingPersonenkontos = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, personenkontoIds, false);
             // The creditor IDs are distinct, so a lookup that returns fewer accounts than IDs
             // means some creditor is unknown.
-            return personenkontoIds.Count() != existingPms.Count();
+            return personenkontoIds.Count() != existingPersonenkontos.Count();
         }
 
         private bool HasDuplicates(IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
