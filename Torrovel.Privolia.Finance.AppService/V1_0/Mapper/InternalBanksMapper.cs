@@ -11,26 +11,26 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper
         /// <summary>
         /// A direct field copy with no defaults or conversion; a null source throws.
         /// </summary>
-        public static InternalBankDto ToInternalBankDto(this InterneBank o)
+        public static InternalBankDto ToInternalBankDto(this InterneBank interneBank)
                             => new InternalBankDto
             {
-                InternalBankId = o.InterneBankID,
-                InternalBankType = o.InterneBankTyp,
-                IsDisabledInLiquidityPlanning = o.IstInLiquiditaetsPlanungUnterdrueckt,
-                PaymentAuthorisationType = o.ZahlungsFreigabeTyp,
-                BankId = o.BankID,
-                FibuAccountId = o.FibuKontoID,
-                AccountNumberBankPost = o.KontoNummerBankPost,
-                AccountNumberIban = o.KontoNummerIBAN,
-                qriid = o.QRIID,
-                AccountNumberQRIban = o.KontoNummerQRIBAN,
-                CreditLimit = o.Kreditlimite,
-                EsrNumber = o.EsrNummer,
-                AccountDescription = o.KontoBeschreibung,
-                EbankingSyncDateTimeUtc = o.EbankingSyncDatumZeitUTC,
-                EbankingSyncAccountBalance = o.EbankingSyncKontosaldo,
-                DtaClientId = o.DtaAuftraggeberID,
-                DtaSenderId = o.DtaSenderID
+                InternalBankId = interneBank.InterneBankID,
+                InternalBankType = interneBank.InterneBankTyp,
+                IsDisabledInLiquidityPlanning = interneBank.IstInLiquiditaetsPlanungUnterdrueckt,
+                PaymentAuthorisationType = interneBank.ZahlungsFreigabeTyp,
+                BankId = interneBank.BankID,
+                FibuAccountId = interneBank.FibuKontoID,
+                AccountNumberBankPost = interneBank.KontoNummerBankPost,
+                AccountNumberIban = interneBank.KontoNummerIBAN,
+                qriid = interneBank.QRIID,
+                AccountNumberQRIban = interneBank.KontoNummerQRIBAN,
+                CreditLimit = interneBank.Kreditlimite,
+                EsrNumber = interneBank.EsrNummer,
+                AccountDescription = interneBank.KontoBeschreibung,
+                EbankingSyncDateTimeUtc = interneBank.EbankingSyncDatumZeitUTC,
+                EbankingSyncAccountBalance = interneBank.EbankingSyncKontosaldo,
+                DtaClientId = interneBank.DtaAuftraggeberID,
+                DtaSenderId = interneBank.DtaSenderID
             };
 
     }
