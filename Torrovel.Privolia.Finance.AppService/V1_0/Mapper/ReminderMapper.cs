@@ -17,12 +17,12 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper
 
             foreach (var entry in mahnTool.Mahnverfahren)
             {
-                Reminder r = new Reminder
+                Reminder reminder = new Reminder
                 {
                     ReminderId = entry.Key,
                     Name = entry.Value
                 };
-                reminders.Add(r);
+                reminders.Add(reminder);
             }
             return reminders;
         }
