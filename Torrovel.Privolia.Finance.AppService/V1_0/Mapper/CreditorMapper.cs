@@ -86,8 +86,8 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0.Mapper
             };
             // seems like you have to set these values to save correctly
             personenkonto["m_Bezeichnung"] = personenkonto["m_Bezeichnung2"];
-            // The existing comment covers the copies; each copies the value of the second column
-            // into its primary, so the mapped properties must be set first.
+            // Each copies the value of the second column into its primary, so the mapped
+            // properties must be set first.
             personenkonto["m_KontaktPer"] = personenkonto["m_KontaktPer2"];
             personenkonto["m_SortId"] = personenkonto["m_SortId2"];
             // Stamps the record as changed now in UTC by the system user.
