@@ -203,7 +203,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
             var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item);
             var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             // Vouchers are keyed by the first non-empty OpID among their sorted postings, and only
             // the first voucher per key is kept. A voucher with no OpID gets a null key, which
@@ -252,7 +252,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
             var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item);
             var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             var belegByOpID = belege.GroupBy(
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
