@@ -41,10 +41,9 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             : base(debtorAppService)
         {
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
-            // The cast through object lets the interface value be treated as AppServiceBase. It
-            // throws InvalidCastException when the injected service does not derive from
+            // The cast throws InvalidCastException when the injected service does not derive from
             // AppServiceBase, so construction fails before any action runs.
-            var appService = (AppServiceBase)(object)this.DebtorAppService;
+            var appService = (AppServiceBase)this.DebtorAppService;
             // The app service needs the tenant config file name before any call below, so it is
             // set here and not per action. Every new controller writes it again on the service
             // instance it was given.
@@ -138,7 +137,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             // Update is reached through the concrete DebtorAppService. If the injected service is
             // another type, the conditional access yields null and Ok is returned with a null
             // value rather than an exception.
-            var updateResult = ((object)this.DebtorAppService as DebtorAppService)?.Update(principal, tenantId, financialYearId, debtors);
+            var updateResult = (this.DebtorAppService as DebtorAppService)?.Update(principal, tenantId, financialYearId, debtors);
             return this.Ok(updateResult);
         }
     }

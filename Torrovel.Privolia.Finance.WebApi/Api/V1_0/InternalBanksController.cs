@@ -39,7 +39,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
             // Throws InvalidCastException when the injected service does not derive from
             // AppServiceBase, so the controller is never created in that case.
-            var appService = (AppServiceBase)(object)this.InternalBanksAppService;
+            var appService = (AppServiceBase)this.InternalBanksAppService;
             // The tenant config file name must be on the app service before GetAll or GetById
             // calls it.
             appService.TenantConfigFileName = this.sage50ReweConfiguration.MandantConfigFileName;

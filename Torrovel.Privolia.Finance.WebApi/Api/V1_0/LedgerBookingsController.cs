@@ -46,7 +46,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
             // Throws InvalidCastException when the injected service does not derive from
             // AppServiceBase.
-            var appService = (AppServiceBase)(object)this.LedgerBookingAppService;
+            var appService = (AppServiceBase)this.LedgerBookingAppService;
             // Must be set before any action calls the app service.
             appService.TenantConfigFileName = this.sage50ReweConfiguration.MandantConfigFileName;
 

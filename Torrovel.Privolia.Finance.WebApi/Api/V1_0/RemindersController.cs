@@ -38,7 +38,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
             // Throws InvalidCastException when the injected service does not derive from
             // AppServiceBase.
-            var appService = (AppServiceBase)(object)this.ReminderAppService;
+            var appService = (AppServiceBase)this.ReminderAppService;
             // The tenant config file name must be set before GetAll or GetById calls the app
             // service.
             appService.TenantConfigFileName = this.sage50ReweConfiguration.MandantConfigFileName;
