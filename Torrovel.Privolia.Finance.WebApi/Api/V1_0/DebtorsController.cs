@@ -82,9 +82,8 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             var principal = this.User.GetSageCloudIdentityId();
             var debtor = this.DebtorAppService.GetById(principal, tenantId, financialYearId, debtorId, includeSubresource);
-            // Null from the app service is the only not-found signal. The cast gives both branches
-            // of the conditional a common type.
-            return debtor == null ? (IActionResult)this.NotFound() : this.Ok(debtor);
+            // Null from the app service is the only not-found signal.
+            return debtor == null ? this.NotFound() : this.Ok(debtor);
         }
 
         /// <summary>
@@ -100,7 +99,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             var principal = this.User.GetSageCloudIdentityId();
             // Returns 404 when this debtor has no master data in the given currency.
             var debtor= this.DebtorAppService.GetByIdAndCurrencyId(principal, tenantId, financialYearId, debtorId, currencyId, includeSubresource);
-            return debtor == null ? (IActionResult)this.NotFound() : this.Ok(debtor);
+            return debtor == null ? this.NotFound() : this.Ok(debtor);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             var principal = this.User.GetSageCloudIdentityId();
             var internalBanks = this.InternalBanksAppService.GetById(principal, tenantId, financialYearId, internalBankId);
             // Only null becomes 404. Any other value is returned with 200.
-            return internalBanks != null ? (IActionResult)this.Ok(internalBanks) : this.NotFound();
+            return internalBanks != null ? this.Ok(internalBanks) : this.NotFound();
         }
     }
 

@@ -67,7 +67,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             var reminder = this.ReminderAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, reminderId);
             // Null from the app service is the only case answered with 404.
-            return reminder == null ? (IActionResult)this.NotFound() : this.Ok(reminder);
+            return reminder == null ? this.NotFound() : this.Ok(reminder);
         }
     }
 }
