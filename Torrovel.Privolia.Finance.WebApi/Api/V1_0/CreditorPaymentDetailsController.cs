@@ -89,8 +89,8 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     public override IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
         // The location reads the payment details of the creditors they were created for.
-        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Create(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/Creditors/{string.Join(",", createdCreditorPaymentDetailAppServices.Select(item => item.CreditorId).Distinct())}", createdCreditorPaymentDetailAppServices);
+        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetails = CreditorPaymentDetailAppService.Create(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/Creditors/{string.Join(",", createdCreditorPaymentDetails.Select(item => item.CreditorId).Distinct())}", createdCreditorPaymentDetails);
     }
 
     /// <summary>
@@ -98,8 +98,8 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     /// </summary>
     public override IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
-        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Ok(createdCreditorPaymentDetailAppServices);
+        IEnumerable<CreditorPaymentDetail> updatedCreditorPaymentDetails = CreditorPaymentDetailAppService.Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
+        return Ok(updatedCreditorPaymentDetails);
     }
     #endregion
 }
