@@ -1,6 +1,7 @@
 using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Torrovel.Privolia.Finance.AppService;
@@ -49,7 +50,7 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     public override IActionResult GetById(string tenantId, string financialYearId, int creditorPaymentDetailId)
     {
         // Always answers 501 without calling the service, whatever id is passed.
-        return StatusCode(501); // Not Implemented
+        return StatusCode(StatusCodes.Status501NotImplemented);
     }
 
     /// <summary>
