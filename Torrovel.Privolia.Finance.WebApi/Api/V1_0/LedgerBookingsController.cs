@@ -150,8 +150,8 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             // The app service takes voucherId before ledgerTransactionId, the reverse of this
             // action's parameters. Keep that order when editing this call.
-            var ledgerBookings = this.LedgerBookingAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, voucherId, ledgerTransactionId);
-            return ledgerBookings == null ? this.NotFound() : this.Ok(ledgerBookings);
+            var ledgerBooking = this.LedgerBookingAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, voucherId, ledgerTransactionId);
+            return ledgerBooking == null ? this.NotFound() : this.Ok(ledgerBooking);
         }
     }
 }
