@@ -32,7 +32,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingCreating,
                 tenantId,
@@ -50,51 +50,51 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
             // check if creditors exist
             var creditorIds = creditorBookings.Select(item => item.CreditorId).Distinct();
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
 
             // check if payment detail exist
-            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(authInfos.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
+            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
-            // check if kontounless exist
-            var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            // check if accounts exist
+            var accountIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(account => account.KontoID, account => account);
 
             // One semaphore per tenant path, matched case-insensitively, serialises the duplicate
             // checks, the read of the last id, id generation and the write. Without it two
             // concurrent creates for the same tenant could read the same last id and produce the
             // same booking ids.
-            SemaphoreSlim sem = TenantLocks.GetOrAdd(authInfos.FullName, _ => new SemaphoreSlim(1, 1));
+            SemaphoreSlim tenantLock = TenantLocks.GetOrAdd(mandantePath.FullName, _ => new SemaphoreSlim(1, 1));
             // Wait is blocking and has no timeout, so a create waits until any other create for
             // the same tenant path has finished.
-            sem.Wait();
+            tenantLock.Wait();
             try
             {
                 // The last id has to be read inside the lock. Reading it before Wait would allow a
                 // stale value after another request has committed.
-                var lastIdSetting = SesamDalService.ReadLastIdCreditorBookingSetting(authInfos.FullName);
+                var lastIdSetting = SesamDalService.ReadLastIdCreditorBookingSetting(mandantePath.FullName);
 
                 GenerateIds(lastIdSetting, creditorBookings);
 
                 // Duplicate and existence checks run inside the lock, after numbering, so that the
                 // generated ids are checked as well and a concurrent create cannot insert the same
                 // id or EndToEndId between the check and the write.
-                Validate(authInfos, creditorBookings, creditors, paymentDetails);
+                Validate(mandantePath, creditorBookings, creditors, paymentDetails);
 
                 FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
 
                 // The lookup is deferred, so paymentDetails is read only when
                 // OffenerPostenKrediCreate enumerates the sequence, which happens after
                 // GenerateIds. A creditor without bank details or a detail id with no match yields null.
-                var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
+                var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi));
 
                 // The last-id setting is passed along with the bookings, which are already mutated
                 // with their generated ids, EndToEndIds and default flags. The returned collection
                 // therefore reflects what was written.
-                SesamDalService.OffenerPostenKrediCreate(authInfos.FullName, creditorBokings, creditorBookings, lastIdSetting);
+                SesamDalService.OffenerPostenKrediCreate(mandantePath.FullName, offenerPostenCreditors, creditorBookings, lastIdSetting);
             }
             finally
             {
-                sem.Release();
+                tenantLock.Release();
             }
 
             return creditorBookings;
@@ -107,7 +107,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingUpdating,
                 tenantId,
@@ -120,39 +120,39 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             FillEmptyEndToEndIds(creditorBookings);
 
             var creditorIds = creditorBookings.Select(item => item.CreditorId).Distinct();
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, creditorIds, false).ToDictionary(pk => pk.PkID, pk => pk as PersonenkontoKredi);
 
             // check if payment detail exist
-            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(authInfos.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
+            var paymentDetails = SesamDalService.BankverbindungKrediFindByPkID(mandantePath.FullName, creditorIds).GroupBy(bv => bv.PkID).ToDictionary(group => group.Key, group => group.ToList() as IEnumerable<Bankverbindung>);
 
-            // check if kontounless exist
-            var accountUnlessIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
-            var kontos = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(account => account.KontoID, account => account);
+            // check if accounts exist
+            var accountIds = creditorBookings.SelectMany(item => item.LedgerBooking.LedgerTransactions.Select(transaction => transaction.AccountId)).Distinct();
+            var kontos = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(account => account.KontoID, account => account);
 
             // No id generation takes place on update, and no tenant lock is taken.
-            Validate(authInfos, creditorBookings, creditors, paymentDetails, true);
+            Validate(mandantePath, creditorBookings, creditors, paymentDetails, true);
 
             FillDefaultValues(creditorBookings, creditors, paymentDetails, kontos);
 
             // ToList is needed because the loop below mutates these objects, and a deferred Select
             // would hand fresh copies to the update call.
-            var creditorBokings = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
+            var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(paymentDetails.GetValueOrDefault(item.CreditorId)?.FirstOrDefault(detail => detail.BankverbindungID == item.CreditorPaymentDetailId.Id) as BankverbindungKredi)).ToList();
 
             // The stored RecordId, Revision and RevisionInfoID are copied onto the outgoing
             // objects so the update carries the current row version. Items that are not found keep
             // the values produced by the mapping.
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(authInfos.FullName, creditorBokings.Select(o => (o as OffenerPosten).OpID)).ToList();
-            foreach (var op in creditorBokings)
+            var existingOffenerPostenCreditors = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
+            foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == (op as OffenerPosten).OpID);
+                var fillFromObject = existingOffenerPostenCreditors.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
-                (op as OffenerPosten).Revision = fillFromObject?.Revision ?? (op as OffenerPosten).Revision;
-                (op as OffenerPosten).RevisionInfoID = fillFromObject?.RevisionInfoID ?? (op as OffenerPosten).RevisionInfoID;
+                op.Revision = fillFromObject?.Revision ?? op.Revision;
+                op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
             }
 
             // update creditor bookings
-            SesamDalService.OffenerPostenKrediUpdate(authInfos.FullName, creditorBokings, creditorBookings);
+            SesamDalService.OffenerPostenKrediUpdate(mandantePath.FullName, offenerPostenCreditors, creditorBookings);
 
             return creditorBookings;
         }
@@ -164,7 +164,7 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 throw new ValidationException($"Missing Creditor Bookings");
             }
 
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingDeleting,
                 tenantId,
@@ -173,38 +173,38 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
             // Null is passed as the bank detail because only the identity and version fields
             // matter for deletion. Input is not validated beyond null and empty checks.
             var offenerPostenCreditors = creditorBookings.Select(item => item.ToOffenerPosten(null)).ToList();
-            var creditorBokingsFullObject = SesamDalService.OffenerPostenKrediFindById(authInfos.FullName, offenerPostenCreditors.Select(o => (o as OffenerPosten).OpID)).ToList();
+            var existingOffenerPostenCreditors = SesamDalService.OffenerPostenKrediFindById(mandantePath.FullName, offenerPostenCreditors.Select(o => o.OpID)).ToList();
             foreach (var op in offenerPostenCreditors)
             {
                 // fill because of concurrency reasons
-                var fillFromObject = creditorBokingsFullObject.FirstOrDefault(o => o.OpID == (op as OffenerPosten).OpID);
+                var fillFromObject = existingOffenerPostenCreditors.FirstOrDefault(o => o.OpID == op.OpID);
                 op.RecordId = fillFromObject?.RecordId ?? op.RecordId;
-                (op as OffenerPosten).Revision = fillFromObject?.Revision ?? (op as OffenerPosten).Revision;
-                (op as OffenerPosten).RevisionInfoID = fillFromObject?.RevisionInfoID ?? (op as OffenerPosten).RevisionInfoID;
+                op.Revision = fillFromObject?.Revision ?? op.Revision;
+                op.RevisionInfoID = fillFromObject?.RevisionInfoID ?? op.RevisionInfoID;
             }
 
             // delete creditor bookings
-            SesamDalService.OffenerPostenKrediDelete(authInfos.FullName, offenerPostenCreditors, creditorBookings);
+            SesamDalService.OffenerPostenKrediDelete(mandantePath.FullName, offenerPostenCreditors, creditorBookings);
 
             return creditorBookings;
         }
 
         public IEnumerable<CreditorBooking> GetByCreditorIdAndVoucherDate(string authId, string tenantId, string financialYearId, int creditorIdFrom, int creditorIdTo, DateTime? voucherDateFrom, DateTime? voucherDateTo, int limit, int offset)
         {
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
             // A missing voucher date leaves that end of the range open.
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByIdAndDate(authInfos.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
+            var offenerPostenCreditors = SesamDalService.OffenerPostenKrediFindByIdAndDate(mandantePath.FullName, creditorIdFrom, creditorIdTo, voucherDateFrom ?? DateTime.MinValue, voucherDateTo ?? DateTime.MaxValue, limit, offset);
 
-            var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
-            var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
+            var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
+            var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
-            var belege = SesamDalService.BelegFindByOffenerPostenId(authInfos.FullName, opIDs);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item);
+            var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             // Vouchers are keyed by the first non-empty OpID among their sorted postings, and only
             // the first voucher per key is kept. A voucher with no OpID gets a null key, which
             // makes ToDictionary throw ArgumentNullException.
@@ -212,16 +212,16 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
             ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
-            var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
+            var accountIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
             // Adds counter-account ids that are not already present, so one lookup covers both
             // sides of every posting.
-            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
-            var defaultCurrency = SesamDalService.ReadMandateCurrency(authInfos.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountIds.Contains(item)).ToList().ForEach(item => accountIds.Add(item));
+            var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(item => item.KontoID, item => item);
 
             // The result is lazily evaluated, so the mapping runs each time the caller enumerates
             // it.
-            return creditorBokings.Select(item =>
+            return offenerPostenCreditors.Select(item =>
             {
                 var beleg = belegByOpID.ContainsKey(item.OpID) ? belegByOpID[item.OpID] : default;
                 var creditor = creditors.ContainsKey(item.PkID) ? creditors[item.PkID] : default;
@@ -241,29 +241,29 @@ namespace Torrovel.Privolia.Finance.AppService.V1_0
 
         public IEnumerable<CreditorBooking> GetByOpIdList(string authId, string tenantId, string financialYearId, IEnumerable<string> list)
         {
-            var authInfos = CheckSage50UserSecurityAndLicense(
+            var mandantePath = CheckSage50UserSecurityAndLicense(
                 authId,
                 Permission.CreditorBookingReading,
                 tenantId,
                 financialYearId);
 
-            var creditorBokings = SesamDalService.OffenerPostenKrediFindByOpIdList(authInfos.FullName, list);
+            var offenerPostenCreditors = SesamDalService.OffenerPostenKrediFindByOpIdList(mandantePath.FullName, list);
 
-            var pkIDs = creditorBokings.Select(item => item.PkID).Distinct().ToList();
-            var opIDs = creditorBokings.Select(item => item.OpID).Distinct().ToList();
+            var pkIDs = offenerPostenCreditors.Select(item => item.PkID).Distinct().ToList();
+            var opIDs = offenerPostenCreditors.Select(item => item.OpID).Distinct().ToList();
 
-            var creditors = SesamDalService.PersonenkontoKrediFindByID(authInfos.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item as Personenkonto);
-            var belege = SesamDalService.BelegFindByOffenerPostenId(authInfos.FullName, opIDs);
+            var creditors = SesamDalService.PersonenkontoKrediFindByID(mandantePath.FullName, pkIDs, true).ToDictionary(item => item.PkID, item => item);
+            var belege = SesamDalService.BelegFindByOffenerPostenId(mandantePath.FullName, opIDs);
             var belegByOpID = belege.GroupBy(
                 beleg => beleg.BuchungListeSortiert.Where(buchung => !string.IsNullOrEmpty(buchung.OpID)).Select(buchung => buchung.OpID).FirstOrDefault()
             ).ToDictionary(item => item.Key, item => item.FirstOrDefault());
 
-            var accountUnlessIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
-            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountUnlessIds.Contains(item)).ToList().ForEach(item => accountUnlessIds.Add(item));
-            var defaultCurrency = SesamDalService.ReadMandateCurrency(authInfos.FullName)?.Wert;
-            var kontosByID = SesamDalService.KontoFindByID(authInfos.FullName, accountUnlessIds).ToDictionary(item => item.KontoID, item => item);
+            var accountIds = belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.KontoID)).Distinct().ToList();
+            belege.SelectMany(item => item.BuchungListeSortiert.Select(item => item.GegenKontoID)).Distinct().Where(item => !accountIds.Contains(item)).ToList().ForEach(item => accountIds.Add(item));
+            var defaultCurrency = SesamDalService.ReadMandateCurrency(mandantePath.FullName)?.Wert;
+            var kontosByID = SesamDalService.KontoFindByID(mandantePath.FullName, accountIds).ToDictionary(item => item.KontoID, item => item);
 
-            return creditorBokings.Select(item =>
+            return offenerPostenCreditors.Select(item =>
             {
                 var beleg = belegByOpID.ContainsKey(item.OpID) ? belegByOpID[item.OpID] : default;
                 var creditor = creditors.ContainsKey(item.PkID) ? creditors[item.PkID] : default;

@@ -1,6 +1,7 @@
 using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Torrovel.Privolia.Finance.AppService;
@@ -49,7 +50,7 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     public override IActionResult GetById(string tenantId, string financialYearId, int creditorPaymentDetailId)
     {
         // Always answers 501 without calling the service, whatever id is passed.
-        return StatusCode(501); // Not Implemented
+        return StatusCode(StatusCodes.Status501NotImplemented);
     }
 
     /// <summary>
@@ -89,8 +90,8 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     public override IActionResult Create(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
         // The location reads the payment details of the creditors they were created for.
-        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Create(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/Creditors/{string.Join(",", createdCreditorPaymentDetailAppServices.Select(item => item.CreditorId).Distinct())}", createdCreditorPaymentDetailAppServices);
+        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetails = CreditorPaymentDetailAppService.Create(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
+        return Created($"/Api/v1/Tenants/{tenantId}/FinancialYears/{financialYearId}/CreditorPaymentDetails/Creditors/{string.Join(",", createdCreditorPaymentDetails.Select(item => item.CreditorId).Distinct())}", createdCreditorPaymentDetails);
     }
 
     /// <summary>
@@ -98,8 +99,8 @@ public class CreditorPaymentDetailsController : Cytarel.Core.WebApi.Controllers.
     /// </summary>
     public override IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorPaymentDetail> creditorPaymentDetails)
     {
-        IEnumerable<CreditorPaymentDetail> createdCreditorPaymentDetailAppServices = CreditorPaymentDetailAppService.Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
-        return Ok(createdCreditorPaymentDetailAppServices);
+        IEnumerable<CreditorPaymentDetail> updatedCreditorPaymentDetails = CreditorPaymentDetailAppService.Update(User.GetSageCloudIdentityId(), tenantId, financialYearId, creditorPaymentDetails);
+        return Ok(updatedCreditorPaymentDetails);
     }
     #endregion
 }

@@ -41,10 +41,9 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             : base(debtorAppService)
         {
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
-            // The cast through object lets the interface value be treated as AppServiceBase. It
-            // throws InvalidCastException when the injected service does not derive from
+            // The cast throws InvalidCastException when the injected service does not derive from
             // AppServiceBase, so construction fails before any action runs.
-            var appService = (AppServiceBase)(object)this.DebtorAppService;
+            var appService = (AppServiceBase)this.DebtorAppService;
             // The app service needs the tenant config file name before any call below, so it is
             // set here and not per action. Every new controller writes it again on the service
             // instance it was given.
@@ -83,9 +82,8 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             var principal = this.User.GetSageCloudIdentityId();
             var debtor = this.DebtorAppService.GetById(principal, tenantId, financialYearId, debtorId, includeSubresource);
-            // Null from the app service is the only not-found signal. The cast gives both branches
-            // of the conditional a common type.
-            return debtor == null ? (IActionResult)this.NotFound() : this.Ok(debtor);
+            // Null from the app service is the only not-found signal.
+            return debtor == null ? this.NotFound() : this.Ok(debtor);
         }
 
         /// <summary>
@@ -101,7 +99,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             var principal = this.User.GetSageCloudIdentityId();
             // Returns 404 when this debtor has no master data in the given currency.
             var debtor= this.DebtorAppService.GetByIdAndCurrencyId(principal, tenantId, financialYearId, debtorId, currencyId, includeSubresource);
-            return debtor == null ? (IActionResult)this.NotFound() : this.Ok(debtor);
+            return debtor == null ? this.NotFound() : this.Ok(debtor);
         }
 
         /// <summary>
@@ -138,7 +136,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             // Update is reached through the concrete DebtorAppService. If the injected service is
             // another type, the conditional access yields null and Ok is returned with a null
             // value rather than an exception.
-            var updateResult = ((object)this.DebtorAppService as DebtorAppService)?.Update(principal, tenantId, financialYearId, debtors);
+            var updateResult = (this.DebtorAppService as DebtorAppService)?.Update(principal, tenantId, financialYearId, debtors);
             return this.Ok(updateResult);
         }
     }

@@ -46,7 +46,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
             // Throws InvalidCastException when the injected service does not derive from
             // AppServiceBase.
-            var appService = (AppServiceBase)(object)this.LedgerBookingAppService;
+            var appService = (AppServiceBase)this.LedgerBookingAppService;
             // Must be set before any action calls the app service.
             appService.TenantConfigFileName = this.sage50ReweConfiguration.MandantConfigFileName;
 
@@ -150,8 +150,8 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             // The app service takes voucherId before ledgerTransactionId, the reverse of this
             // action's parameters. Keep that order when editing this call.
-            var ledgerBookings = this.LedgerBookingAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, voucherId, ledgerTransactionId);
-            return ledgerBookings == null ? (IActionResult)this.NotFound() : this.Ok(ledgerBookings);
+            var ledgerBooking = this.LedgerBookingAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, voucherId, ledgerTransactionId);
+            return ledgerBooking == null ? this.NotFound() : this.Ok(ledgerBooking);
         }
     }
 }

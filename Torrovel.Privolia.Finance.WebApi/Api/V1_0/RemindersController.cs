@@ -38,7 +38,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
             this.sage50ReweConfiguration = sage50ReweConfiguration.Value;
             // Throws InvalidCastException when the injected service does not derive from
             // AppServiceBase.
-            var appService = (AppServiceBase)(object)this.ReminderAppService;
+            var appService = (AppServiceBase)this.ReminderAppService;
             // The tenant config file name must be set before GetAll or GetById calls the app
             // service.
             appService.TenantConfigFileName = this.sage50ReweConfiguration.MandantConfigFileName;
@@ -67,7 +67,7 @@ namespace Torrovel.Privolia.Finance.WebApi.Api.V1_0
         {
             var reminder = this.ReminderAppService.GetById(this.User.GetSageCloudIdentityId(), tenantId, financialYearId, reminderId);
             // Null from the app service is the only case answered with 404.
-            return reminder == null ? (IActionResult)this.NotFound() : this.Ok(reminder);
+            return reminder == null ? this.NotFound() : this.Ok(reminder);
         }
     }
 }
