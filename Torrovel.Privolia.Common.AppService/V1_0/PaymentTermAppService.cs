@@ -20,14 +20,14 @@ public class PaymentTermAppService : AppServiceBase, IPaymentTermAppService
 
     public IEnumerable<PaymentTerm> GetAll(string authId, string tenantId, string financialYearId, int languageId)
     {
-        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
-        return SesamDalService.ZahlungsbedingungFindAll(filename.FullName).Select(item => PaymentTermMapper.ToPaymentTerm(item));
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
+        return SesamDalService.ZahlungsbedingungFindAll(workingDirectory.FullName).Select(item => PaymentTermMapper.ToPaymentTerm(item));
     }
 
     public PaymentTerm GetById(string authId, string tenantId, string financialYearId, string paymentTermId, int languageId)
     {
-        var filename = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
-        var item = SesamDalService.ZahlungsbedingungFindByID(filename.FullName, paymentTermId);
+        var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.PaymentTermReading, tenantId, financialYearId);
+        var item = SesamDalService.ZahlungsbedingungFindByID(workingDirectory.FullName, paymentTermId);
         if (item == null) return null;
         return PaymentTermMapper.ToPaymentTerm(item);
     }

@@ -23,7 +23,7 @@ public class TaxRateAppService : AppServiceBase, ITaxRateAppService
         var workingDirectory = CheckSage50UserSecurityAndLicense(authId, Permission.TaxrateReading, tenantId, financialYearId);
         var items = SesamDalService.SteuersatzFindAll(workingDirectory.FullName);
 
-        var groups = new List<TaxRate>();
+        var taxRates = new List<TaxRate>();
         if (items != null && items.Any())
         {
             var finYearBegin = SesamDalService.MandantFindGeschaeftsjahrVonDatumUTC(workingDirectory.FullName);
@@ -31,10 +31,10 @@ public class TaxRateAppService : AppServiceBase, ITaxRateAppService
 
             foreach (var item in items)
             {
-                groups.Add(TaxRateMapper.ToTaxRate(item, finYearBegin, finYearEnd));
+                taxRates.Add(TaxRateMapper.ToTaxRate(item, finYearBegin, finYearEnd));
             }
         }
-        return groups;
+        return taxRates;
     }
 
     public TaxRate? GetById(string authId, string tenantId, string financialYearId, string taxId, DateTime dayDate, int languageId)
