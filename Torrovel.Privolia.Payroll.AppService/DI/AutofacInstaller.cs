@@ -7,11 +7,11 @@ namespace Torrovel.Privolia.Payroll.AppService.DI
     {
         public static void ConfigureDependencyInjection(ContainerBuilder builder, string databaseVersion)
         {
-            Assembly companyAppServiceAssembly = Assembly.Load("Torrovel.Privolia.Payroll.AppService");
+            Assembly assembly = Assembly.Load("Torrovel.Privolia.Payroll.AppService");
 
             // Only types whose name ends in "AppService" are registered, each under every
             // interface it implements; other classes cannot be resolved.
-            builder.RegisterAssemblyTypes(companyAppServiceAssembly)
+            builder.RegisterAssemblyTypes(assembly)
                 .Where(t => t.Name.EndsWith("AppService"))
                 .AsImplementedInterfaces();
         }
