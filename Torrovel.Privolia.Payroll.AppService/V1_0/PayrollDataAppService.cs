@@ -33,9 +33,7 @@ namespace Torrovel.Privolia.Payroll.AppService.V1_0
         public IEnumerable<PayrollData> Create(string authId, string tenantId, string financialYearId, IEnumerable<PayrollData> payrollData)
         {
             DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.PayrollCreating, tenantId, financialYearId);
-            var payrollDataResult = this.LohnDalService.EmployeeCreate(sage50DataPath.FullName, payrollData);
-
-            return payrollDataResult;
+            return this.LohnDalService.EmployeeCreate(sage50DataPath.FullName, payrollData);
         }
     }
 }

@@ -33,17 +33,13 @@ namespace Torrovel.Privolia.Payroll.AppService.V2_0
         public System.Collections.Generic.IEnumerable<PayrollData> GetByEmployeeId(string authId, string tenantId, string financialYearId, string employeeId, DateTime accountingPeriodReferenceDate)
         {
             DirectoryInfo sage50DataPath = CheckSage50UserSecurityAndLicense(authId, Permission.PayrollReading, tenantId, financialYearId);
-            var payrollData = this.LohnDalService.GetByEmployeeId(sage50DataPath.FullName, tenantId, financialYearId, employeeId, accountingPeriodReferenceDate);
-
-            return payrollData;
+            return this.LohnDalService.GetByEmployeeId(sage50DataPath.FullName, tenantId, financialYearId, employeeId, accountingPeriodReferenceDate);
         }
 
         public IEnumerable<PayrollData> GetBySalaryTypeId(string authId, string tenantId, string financialYearId, string salaryTypeId, DateTime accountingPeriodReferenceDate, int limit, int offset, string orderBy)
         {
             DirectoryInfo sage50DataPath = this.CheckSage50UserSecurityAndLicense(authId, Permission.PayrollReading, tenantId, financialYearId);
-            var payrollData = this.LohnDalService.GetBySalaryTypeId(sage50DataPath.FullName, tenantId, financialYearId, salaryTypeId, accountingPeriodReferenceDate, limit, offset, orderBy);
-
-            return payrollData;
+            return this.LohnDalService.GetBySalaryTypeId(sage50DataPath.FullName, tenantId, financialYearId, salaryTypeId, accountingPeriodReferenceDate, limit, offset, orderBy);
         }
     }
 }
