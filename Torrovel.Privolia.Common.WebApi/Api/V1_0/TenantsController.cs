@@ -26,10 +26,9 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             : base(tenantAppService)
         {
             // The config file name must be set on the app service before any action runs. The cast
-            // through object compiles for any interface, but construction fails if the service
-            // does not derive from AppServiceBase.
+            // throws, and construction fails, if the service does not derive from AppServiceBase.
             this.sage50CommonConfiguration = sage50CommonConfiguration.Value;
-            ((AppServiceBase)(object)TenantAppService).TenantConfigFileName = this.sage50CommonConfiguration.MandantConfigFileName;
+            ((AppServiceBase)TenantAppService).TenantConfigFileName = this.sage50CommonConfiguration.MandantConfigFileName;
         }
 
         public override IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50,

@@ -26,7 +26,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             // Sets the same config file name on the text type service. The cast has the same
             // precondition as in TenantsController.
             this.sage50CommonConfiguration = sage50CommonConfiguration.Value;
-            ((AppServiceBase)(object)TextTypeAppService).TenantConfigFileName = this.sage50CommonConfiguration.MandantConfigFileName;
+            ((AppServiceBase)TextTypeAppService).TenantConfigFileName = this.sage50CommonConfiguration.MandantConfigFileName;
         }
 
         public override IActionResult GetAll(string tenantId, string financialYearId, [FromQuery] int limit = 50, [FromQuery] int offset = 0, [FromQuery] string orderBy = "type")
