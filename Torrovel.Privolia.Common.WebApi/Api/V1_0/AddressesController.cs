@@ -44,8 +44,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
         {
             // Paging and ordering are passed through unchecked; the defaults are 50 rows from
             // offset 0 ordered by AddressId, so offset 100 with limit 50 asks for the third page.
-            var list = AddressAppService.GetAll(User.GetSageCloudIdentityId(), tenantId, financialYearId, limit, offset, orderBy);
-            return Ok(list);
+            return Ok(AddressAppService.GetAll(User.GetSageCloudIdentityId(), tenantId, financialYearId, limit, offset, orderBy));
         }
 
         /// <inheritdoc />
