@@ -36,10 +36,10 @@ namespace Torrovel.Privolia.Payroll.WebApi.Api.V1_0
             this.sage50LohnConfiguration = sage50LohnConfiguration.Value;
             // Throws at construction unless the injected employee service derives from
             // AppServiceBase, because the config file name is set through that type.
-            var pass = (AppServiceBase)(object)base.EmployeeAppService;
+            var appService = (AppServiceBase)base.EmployeeAppService;
             // Must run before any action, since the app service reads the tenant configuration
             // file name when queried.
-            pass.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
+            appService.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
         }
 
         /// <summary>

@@ -35,8 +35,8 @@ namespace Torrovel.Privolia.Payroll.WebApi.Api.V1_0
             this.sage50LohnConfiguration = sage50LohnConfiguration.Value;
             // Same cast as the other controllers; fails on construction if the service is not an
             // AppServiceBase.
-            var pass = (AppServiceBase)(object)base.PayrollDataAppService;
-            pass.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
+            var appService = (AppServiceBase)base.PayrollDataAppService;
+            appService.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
         }
 
         /// <summary>

@@ -34,12 +34,12 @@ namespace Torrovel.Privolia.Payroll.WebApi.Api.V2_0
             : base(payrollDataAppService)
         {
             this.sage50LohnConfiguration = sage50LohnConfiguration.Value;
-            // The double cast compiles against any interface but throws InvalidCastException at
-            // construction if the injected service does not derive from AppServiceBase.
-            var pass = (AppServiceBase)(object)base.PayrollDataAppService;
+            // The cast throws InvalidCastException at construction if the injected service does
+            // not derive from AppServiceBase.
+            var appService = (AppServiceBase)base.PayrollDataAppService;
             // Set per controller instance, so the app service sees the configured file name before
             // any action runs; a null setting passes through unchanged.
-            pass.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
+            appService.TenantConfigFileName = this.sage50LohnConfiguration.MandantConfigFileName;
         }
 
         /// <summary>
