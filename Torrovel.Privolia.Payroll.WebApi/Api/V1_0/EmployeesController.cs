@@ -57,10 +57,10 @@ namespace Torrovel.Privolia.Payroll.WebApi.Api.V1_0
         /// </summary>
         public override IActionResult GetById(string tenantId, string financialYearId, string employeeId)
         {
-            var employeerCompany = EmployeeAppService.GetById(User.GetSageCloudIdentityId(), tenantId, financialYearId, employeeId);
+            var employee = EmployeeAppService.GetById(User.GetSageCloudIdentityId(), tenantId, financialYearId, employeeId);
 
-            // The cast makes both branches one type; a null employee gives 404.
-            return employeerCompany != null ? Ok(employeerCompany) : (IActionResult)NotFound();
+            // A null employee gives 404.
+            return employee != null ? Ok(employee) : NotFound();
         }
     }
 }
