@@ -899,7 +899,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
         {
             tenantsCollection = new ObservableCollection<TenantModel>();
             //1 Deserialize
-            if (((IConfigDataAccess)new ConfigDataAccess()).ReadTenantConfiguration(configFilePath, availableUsers, out var tenants, out logSettings))
+            if (new ConfigDataAccess().ReadTenantConfiguration(configFilePath, availableUsers, out var tenants, out logSettings))
             {
                 var spiSecurityDataSerializer =
                     new SPISecuritySerializer();
