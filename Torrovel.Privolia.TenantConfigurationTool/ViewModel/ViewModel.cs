@@ -725,7 +725,6 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
 
                     if (result == MessageBoxResult.Yes)
                     {
-                        _ = Tenant.TenantID;
                         string financialYearId = FinancialYear.FinancialYearID;
 
                         if (CheckTenant.FinancialYearIdIsEmpty(financialYearId, out string emptyErrorMessage))
