@@ -1149,16 +1149,16 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
 
 
         /// <summary>
-        /// Despite its name, the first parameter is the folder that holds SPISecurity.config. A
+        /// The first parameter is the folder that holds SPISecurity.config. A
         /// failure with an empty message counts as success, and the licence path is then read from
         /// spiSecurityData.
         /// </summary>
-        private bool ReadSpiSecurityFileLicensePath(string spiSecurityFilePath, out string licenscePath, out string errormessageLicensePath)
+        private bool ReadSpiSecurityFileLicensePath(string spiSecurityFolderPath, out string licenscePath, out string errormessageLicensePath)
         {
             errormessageLicensePath = string.Empty;
             licenscePath = string.Empty;
             SPISecuritySerializer spiSecuritySerializer = new SPISecuritySerializer();
-            bool success = spiSecuritySerializer.Deserialize(spiSecurityFilePath, out var spiSecurityData, out string errorMessage);
+            bool success = spiSecuritySerializer.Deserialize(spiSecurityFolderPath, out var spiSecurityData, out string errorMessage);
             if (!success && errorMessage != string.Empty)
             {
                 errormessageLicensePath = errorMessage;
