@@ -33,17 +33,17 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess
                 var collection = data
                    .Where(fy => fy.TenantID == tenantID)
                    .ToList();
-                List<FinancialYearModel> temp = new List<FinancialYearModel>();
+                List<FinancialYearModel> financialYears = new List<FinancialYearModel>();
                 foreach (var item in collection)
                 {
-                    temp.Add(new FinancialYearModel()
+                    financialYears.Add(new FinancialYearModel()
                     {
                         FinancialYearID = item.FinancialYearID,
                         FinanceDataFilesystemLocation = item.FinanceDataFilesystemLocation,
                         SalaryDataFilesystemLocation = item.SalaryDataFilesystemLocation
                     });
                 }
-                tenant.FinancialYears = new System.Collections.ObjectModel.ObservableCollection<FinancialYearModel>(temp);
+                tenant.FinancialYears = new System.Collections.ObjectModel.ObservableCollection<FinancialYearModel>(financialYears);
 
                 tenants.Add(tenant);
             }
