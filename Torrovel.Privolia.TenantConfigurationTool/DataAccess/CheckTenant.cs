@@ -285,9 +285,9 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess
             errormessage = string.Empty;
 
             // Only an exact ID counts, so searching for "2021" does not match "NoteBoard-2021".
-            var isDuplicated = tenantModels.Any(x => x.FinancialYears.Any(e => e.FinancialYearID == finacialYearID));
+            var financialYearExists = tenantModels.Any(x => x.FinancialYears.Any(e => e.FinancialYearID == finacialYearID));
 
-            if (isDuplicated)
+            if (financialYearExists)
             {
                 // Returns true when the ID is found; the message is set only when it is not found.
                 return true;
