@@ -389,11 +389,11 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer
 
             if (!string.IsNullOrEmpty(LoggerFilePath) && File.Exists(LoggerFilePath))
             {
-                string logger = Path.Combine(Path.GetDirectoryName(LoggerFilePath), restApiLogFileName);
+                string absoluteLocation = Path.Combine(Path.GetDirectoryName(LoggerFilePath), restApiLogFileName);
 
-                if (!File.Exists(logger))
+                if (!File.Exists(absoluteLocation))
                 {
-                    errormessage = global::Torrovel.Privolia.TenantConfigurationTool.Properties.Resources.Privolia_RestApi_Konfigtool_ErrorControl_Text_Deserialize_Sage50Logger_Error + " Path: " + logger;
+                    errormessage = global::Torrovel.Privolia.TenantConfigurationTool.Properties.Resources.Privolia_RestApi_Konfigtool_ErrorControl_Text_Deserialize_Sage50Logger_Error + " Path: " + absoluteLocation;
                     return false;
                 }
                 XmlRootAttribute xRoot = new XmlRootAttribute();
@@ -403,7 +403,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess.Serializer
                 {
 
                     var formatter = rootSerializer ??= new XmlSerializer(typeof(Sage50LoggerData), xRoot);
-                    using (XmlReader reader = XmlReader.Create(logger))
+                    using (XmlReader reader = XmlReader.Create(absoluteLocation))
                     {
                         loggerData = (Sage50LoggerData)formatter.Deserialize(reader);
                         return true;
