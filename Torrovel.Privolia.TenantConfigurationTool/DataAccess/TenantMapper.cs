@@ -27,7 +27,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.DataAccess
                 {
                     TenantID = firstTenant.TenantID,
                     SpiSecurityPath = firstTenant.SpiSecurityconfigLocation,
-                    AllowedUsers = new System.Collections.ObjectModel.ObservableCollection<CheckedUser>(availableUsers.Select(o => new CheckedUser(firstTenant.AllowedUsers?.Contains(o) == true ? true : false, o))),
+                    AllowedUsers = new System.Collections.ObjectModel.ObservableCollection<CheckedUser>(availableUsers.Select(o => new CheckedUser(firstTenant.AllowedUsers?.Contains(o) == true, o))),
                     DefaultPolicy = firstTenant.DefaultPolicy
                 };
                 var collection = data

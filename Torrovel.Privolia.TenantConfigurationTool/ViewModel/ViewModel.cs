@@ -443,7 +443,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     SetTenantMode(true);
                     newTenantText = true;
                 }
-                Tenant = (TenantModel)Convert.ChangeType(selectedItem, type);
+                Tenant = (TenantModel)selectedItem;
                 FinancialYear = new FinancialYearModel();
             }
             else if (type == typeof(FinancialYearModel))
@@ -453,7 +453,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     SetFinancialYearMode(true);
                     newFinancialYearText = true;
                 }
-                var financialYear = (FinancialYearModel)Convert.ChangeType(selectedItem, type);
+                var financialYear = (FinancialYearModel)selectedItem;
                 // The owning tenant is the one whose year list holds this very year (by reference).
                 // First() throws if no tenant holds it.
                 Tenant = Tenants.Where(tenant => tenant.FinancialYears.Contains(financialYear)).First();
