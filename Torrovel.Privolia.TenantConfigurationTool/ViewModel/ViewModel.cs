@@ -443,7 +443,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     SetTenantMode(true);
                     newTenantText = true;
                 }
-                Tenant = (TenantModel)Convert.ChangeType(selectedItem, type);
+                Tenant = (TenantModel)selectedItem;
                 FinancialYear = new FinancialYearModel();
             }
             else if (type == typeof(FinancialYearModel))
@@ -453,7 +453,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
                     SetFinancialYearMode(true);
                     newFinancialYearText = true;
                 }
-                var financialYear = (FinancialYearModel)Convert.ChangeType(selectedItem, type);
+                var financialYear = (FinancialYearModel)selectedItem;
                 // The owning tenant is the one whose year list holds this very year (by reference).
                 // First() throws if no tenant holds it.
                 Tenant = Tenants.Where(tenant => tenant.FinancialYears.Contains(financialYear)).First();
@@ -725,7 +725,6 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
 
                     if (result == MessageBoxResult.Yes)
                     {
-                        _ = Tenant.TenantID;
                         string financialYearId = FinancialYear.FinancialYearID;
 
                         if (CheckTenant.FinancialYearIdIsEmpty(financialYearId, out string emptyErrorMessage))
@@ -899,7 +898,7 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
         {
             tenantsCollection = new ObservableCollection<TenantModel>();
             //1 Deserialize
-            if (((IConfigDataAccess)new ConfigDataAccess()).ReadTenantConfiguration(configFilePath, availableUsers, out var tenants, out logSettings))
+            if (new ConfigDataAccess().ReadTenantConfiguration(configFilePath, availableUsers, out var tenants, out logSettings))
             {
                 var spiSecurityDataSerializer =
                     new SPISecuritySerializer();
@@ -1150,16 +1149,16 @@ namespace Torrovel.Privolia.TenantConfigurationTool.ViewModel
 
 
         /// <summary>
-        /// Despite its name, the first parameter is the folder that holds SPISecurity.config. A
+        /// The first parameter is the folder that holds SPISecurity.config. A
         /// failure with an empty message counts as success, and the licence path is then read from
         /// spiSecurityData.
         /// </summary>
-        private bool ReadSpiSecurityFileLicensePath(string spiSecurityFilePath, out string licenscePath, out string errormessageLicensePath)
+        private bool ReadSpiSecurityFileLicensePath(string spiSecurityFolderPath, out string licenscePath, out string errormessageLicensePath)
         {
             errormessageLicensePath = string.Empty;
             licenscePath = string.Empty;
             SPISecuritySerializer spiSecuritySerializer = new SPISecuritySerializer();
-            bool success = spiSecuritySerializer.Deserialize(spiSecurityFilePath, out var spiSecurityData, out string errorMessage);
+            bool success = spiSecuritySerializer.Deserialize(spiSecurityFolderPath, out var spiSecurityData, out string errorMessage);
             if (!success && errorMessage != string.Empty)
             {
                 errormessageLicensePath = errorMessage;
