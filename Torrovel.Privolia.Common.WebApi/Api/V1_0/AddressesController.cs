@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Cytarel.Core.WebApi.AppServices.Common.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Shared.Extensions;
 using Torrovel.Privolia.Shared.Sage50Services.Rewe;
@@ -81,8 +82,8 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
         /// Update addresses
         /// </summary>
         [HttpPut]
-        [ProducesResponseType(200)]
-        [ProducesResponseType(400)]
+        [ProducesResponseType(StatusCodes.Status200OK)]
+        [ProducesResponseType(StatusCodes.Status400BadRequest)]
         public IActionResult Update(
             string tenantId,
             string financialYearId,

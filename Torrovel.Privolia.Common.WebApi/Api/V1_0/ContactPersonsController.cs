@@ -1,5 +1,6 @@
 using Cytarel.Core.WebApi.AppServices.Common.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Shared.Extensions;
 using Torrovel.Privolia.Common.AppService;
@@ -43,7 +44,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
         {
             // Answers 501 regardless of limit, offset or orderBy; this controller is also hidden
             // from the API explorer.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
 
         /// <inheritdoc />
@@ -53,7 +54,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             string contactPersonId)
         {
             // Answers 501 for any id; the service is never called.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
     }
 }

@@ -1,5 +1,6 @@
 using Cytarel.Core.WebApi.AppServices.Common.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Shared.Extensions;
 using Torrovel.Privolia.Common.AppService;
@@ -40,7 +41,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
         {
             // Answers 501 without calling the service; this controller is hidden from the API
             // explorer.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
 
         /// <inheritdoc />
@@ -50,7 +51,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             string costTypeId)
         {
             // Answers 501 for any id.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
     }
 }

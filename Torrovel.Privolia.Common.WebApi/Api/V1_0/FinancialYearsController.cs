@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Shared.Extensions;
 using Cytarel.Core.WebApi.AppServices.Common.V1_0;
@@ -47,8 +48,8 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
         /// </summary>
         /// <param name="tenantId">Schlüsselwert des Mandanten</param>
         [HttpGet("List")]
-        [ProducesResponseType(typeof(IEnumerable<Cytarel.Core.WebApi.Dtos.Common.V1_0.FinancialYear>), 200)]
-        [ProducesResponseType(204)]
+        [ProducesResponseType(typeof(IEnumerable<Cytarel.Core.WebApi.Dtos.Common.V1_0.FinancialYear>), StatusCodes.Status200OK)]
+        [ProducesResponseType(StatusCodes.Status204NoContent)]
         public IActionResult GetAllWithoutYearChecking(
             string tenantId)
         {

@@ -1,5 +1,6 @@
 using Cytarel.Core.WebApi.AppServices.Common.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Shared.Extensions;
 using Torrovel.Privolia.Common.AppService;
@@ -42,7 +43,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             [FromQuery] string orderBy = "purchasePersonId")
         {
             // Answers 501 regardless of paging; this controller is hidden from the API explorer.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
 
         /// <inheritdoc />
@@ -52,7 +53,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V1_0
             string purchasePersonId)
         {
             // Answers 501 for any id.
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Common.AppService;
 using Torrovel.Privolia.Common.AppService.V1_0.Dto;
@@ -42,7 +43,7 @@ namespace Torrovel.Privolia.Common.WebApi.Api.V2_0
                 addresses)
         {
             // noch nicht implementiert
-            return StatusCode(501);
+            return StatusCode(StatusCodes.Status501NotImplemented);
         }
     }
 }
