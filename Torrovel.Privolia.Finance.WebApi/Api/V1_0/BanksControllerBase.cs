@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Torrovel.Privolia.Finance.AppService.V1_0.Interface;
 using System.Collections.Generic;
@@ -36,8 +37,8 @@ public abstract class BanksControllerBase : ControllerBase
     /// <param name="tenantId"></param>
     /// <param name="financialYearId"></param>
     [HttpGet]
-    [ProducesResponseType(typeof(IEnumerable<AppServiceDtos.BankDto>), 200)]
-    [ProducesResponseType(204)]
+    [ProducesResponseType(typeof(IEnumerable<AppServiceDtos.BankDto>), StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status204NoContent)]
     public abstract IActionResult GetAll(string tenantId, string financialYearId);
 
     /// <summary>
@@ -47,8 +48,8 @@ public abstract class BanksControllerBase : ControllerBase
     /// <param name="financialYearId"></param>
     /// <param name="bankId"></param>
     [HttpGet("{bankId:int}")]
-    [ProducesResponseType(typeof(IEnumerable<AppServiceDtos.BankDto>), 200)]
-    [ProducesResponseType(404)]
+    [ProducesResponseType(typeof(IEnumerable<AppServiceDtos.BankDto>), StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status404NotFound)]
     public abstract IActionResult GetById(string tenantId, string financialYearId, int bankId);
 
     #endregion

@@ -1,6 +1,7 @@
 using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Torrovel.Privolia.Finance.AppService;
@@ -68,8 +69,8 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     /// Update one or more CreditorBookings.
     /// </summary>
     [HttpPut]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorBooking> creditorBookings)
     {
         // The `as` cast yields null if the service is any other implementation, and the call then
@@ -84,8 +85,8 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     /// Delete one or more CreditorBookings.
     /// </summary>
     [HttpDelete]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult Delete(string tenantId, string financialYearId, [FromBody] IEnumerable<CreditorBooking> creditorBookings)
     {
         (CreditorBookingAppService as CreditorBookingAppService)
@@ -108,8 +109,8 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     /// Read one CreditorBooking by its opId.
     /// </summary>
     [HttpGet("GetByOpId")]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult GetByOpId(string tenantId, string financialYearId, [FromQuery] string opId)
     {
         // The result is always wrapped in Ok. A null from the service becomes 204 under the
@@ -121,8 +122,8 @@ public class CreditorBookingsController : Cytarel.Core.WebApi.Controllers.Financ
     /// Read CreditorBookings by either one opId or a comma separated list of opIds
     /// </summary>
     [HttpGet("GetByOpIdList")]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult GetByOpIdList(string tenantId, string financialYearId, [FromQuery] string opIdList)
     {
         // opId values may be separated by comma, semicolon or space. For example "A1,B2;C3 D4"

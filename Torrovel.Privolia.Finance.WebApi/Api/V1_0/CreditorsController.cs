@@ -1,6 +1,7 @@
 using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Torrovel.Privolia.Finance.AppService;
@@ -98,8 +99,8 @@ public class CreditorsController : Cytarel.Core.WebApi.Controllers.Finance.V1_0.
     /// Update one or more creditors.
     /// </summary>
     [HttpPut]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<Creditor> creditors)
     {
         string sageCloudIdentityId = User.GetSageCloudIdentityId();

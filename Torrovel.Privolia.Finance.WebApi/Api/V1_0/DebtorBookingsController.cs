@@ -1,6 +1,7 @@
 using Cytarel.Core.WebApi.AppServices.Finance.V1_0;
 using Cytarel.Core.WebApi.Dtos.Finance.V1_0;
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Options;
 using Torrovel.Privolia.Finance.AppService;
@@ -66,8 +67,8 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     /// Update one or more DebtorBookings.
     /// </summary>
     [HttpPut]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult Update(string tenantId, string financialYearId, [FromBody] IEnumerable<DebtorBooking> debtorBookings)
     {
         // If the service is not a DebtorBookingAppService, the cast gives null and the call throws
@@ -83,8 +84,8 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     /// Delete one or more DebtorBookings.
     /// </summary>
     [HttpDelete]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult Delete(string tenantId, string financialYearId, [FromBody] IEnumerable<DebtorBooking> debtorBookings)
     {
         (DebtorBookingAppService as DebtorBookingAppService)
@@ -107,8 +108,8 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     /// Read one debtor booking by its opId.
     /// </summary>
     [HttpGet("GetByOpId")]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult GetByOpId(string tenantId, string financialYearId, [FromQuery] string opId)
     {
         // Always wrapped in Ok. A null result becomes 204 under the default formatters, not 404.
@@ -119,8 +120,8 @@ public class DebtorBookingsController : Cytarel.Core.WebApi.Controllers.Finance.
     /// Read debtor booking by either one opId or a comma separated list of opIds
     /// </summary>
     [HttpGet("GetByOpIdList")]
-    [ProducesResponseType(200)]
-    [ProducesResponseType(400)]
+    [ProducesResponseType(StatusCodes.Status200OK)]
+    [ProducesResponseType(StatusCodes.Status400BadRequest)]
     public IActionResult GetByOpIdList(string tenantId, string financialYearId, [FromQuery] string opIdList)
     {
         // Separators are comma, semicolon and space, and empty entries are kept, so "X,,Y" yields
